@@ -1,0 +1,195 @@
+using DraneVan;
+using DraneVan;
+using System;
+using System.Linq;
+using System.Text;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace DraneVan.MobilePages.A_FlowCal
+{
+    public partial class Orifice : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Request.QueryString["action"] == "Cal")
+            {
+                string[] Par = Request["Par"].Split(',');
+                Flowcal(Par);
+
+            }
+        }
+
+        private void Flowcal(string[] par)
+        {
+            double[] 组分 = new double[21];
+            double[] 计算参数 = new double[110];
+            for (int i = 0; i < par.Length; i++)
+            {
+                if (i != 11)
+                {
+                    计算参数[i] = double.Parse(par[i]);
+                }
+                else//特殊对待11
+                {
+                    for (int j = 0; j < 21; j++)
+                    {
+                        组分[j] = double.Parse(par[11].Split('_')[j]) / 100;
+                    }
+                }
+            }
+            // par-计算参数
+
+            FlowCal _FlowCal = new FlowCal();
+            NG_Cal.FlowParStruct _FlowPar = new NG_Cal.FlowParStruct();
+            NG_Cal.GasPropsSTRUCT GasProp = new NG_Cal.GasPropsSTRUCT();
+            GasProp.adMixture = 组分;
+            UnitConvert UC = new UnitConvert();
+            _FlowPar.dMeterType = (int)计算参数[0];
+            _FlowPar.dCoreType = (int)计算参数[1];
+            _FlowPar.dFlowCalbz = (int)计算参数[2];
+            _FlowPar.dZcalbz = (int)计算参数[3];
+            _FlowPar.dCbtj = (int)计算参数[4];
+            _FlowPar.dPb_M = 计算参数[5];
+            _FlowPar.dTb_M = 计算参数[6];
+            _FlowPar.dPb_E = 计算参数[7];
+            _FlowPar.dTb_E = 计算参数[8];
+            _FlowPar.dPatmUnit = (int)计算参数[10];
+            _FlowPar.dPatm = UC.Converter("yl", 计算参数[9], _FlowPar.dPatmUnit, 0, 4);
+            _FlowPar.dNG_Compents = GasProp.adMixture;
+            _FlowPar.dPtmode = (int)计算参数[12];
+            _FlowPar.dPipeType = (int)计算参数[13];
+            _FlowPar.dPipeD = 计算参数[14];
+            _FlowPar.dLenUnit = (int)计算参数[15];
+            _FlowPar.dPipeDtemp = 计算参数[16];
+            _FlowPar.dPileDtempUint = (int)计算参数[17];
+            _FlowPar.dPipeMaterial = (int)计算参数[18];
+            _FlowPar.dOrificeD = 计算参数[19];
+            _FlowPar.dOrificeUnit = (int)计算参数[20];
+            _FlowPar.dOrificeDtemp = 计算参数[21];
+            _FlowPar.dOrificeDtempUnit = (int)计算参数[22];
+            _FlowPar.dOrificeMaterial = (int)计算参数[23];
+            _FlowPar.dOrificeSharpness = (int)计算参数[24];
+            _FlowPar.dOrificeRk = 计算参数[25];
+            _FlowPar.dOrificeRkLenUint = (int)计算参数[26];
+            _FlowPar.dPfUnit = (int)计算参数[28];
+            _FlowPar.dPf = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
+            _FlowPar.dPfType = (int)计算参数[29];
+            _FlowPar.dTfUnit = (int)计算参数[31];
+            _FlowPar.dTf = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
+            _FlowPar.dDpUnit = (int)计算参数[33];
+            _FlowPar.dDp = UC.Converter("yl", 计算参数[32], _FlowPar.dDpUnit, 0, 4);
+            _FlowPar.dVFlowUnit = (int)计算参数[34];
+            _FlowPar.dMFlowUnit = (int)计算参数[35];
+            _FlowPar.dEFlowUnit = (int)计算参数[36];
+
+            if (_FlowPar.dPfType == 0)
+            {
+                _FlowPar.dPf = _FlowPar.dPf + _FlowPar.dPatm;
+            }
+
+            GasProp.dCbtj = _FlowPar.dCbtj;
+            GasProp.dPf = _FlowPar.dPf;
+            GasProp.dTf = _FlowPar.dTf;
+            switch (GasProp.dCbtj)//参比状态
+            {
+                case 2:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 273.15;
+                    break;
+                case 1:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 288.15;
+                    break;
+                case 0:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 293.15;
+                    break;
+
+            }
+
+            NG_Cal _NG_Cal = new NG_Cal();
+            _NG_Cal.Crit(ref GasProp, 0);//计算
+
+            _FlowCal.OFlowCal(ref GasProp, ref _FlowPar);
+
+
+            //输出计算结果
+            计算参数[45] = _FlowPar.dCd;
+            计算参数[46] = _FlowPar.dE;
+            计算参数[47] = _FlowPar.dFG;
+            计算参数[48] = _FlowPar.dFT;
+            计算参数[49] = _FlowPar.dDViscosity;
+            计算参数[50] = _FlowPar.dDExpCoefficient;
+            计算参数[51] = _FlowPar.dRnPipe;
+            计算参数[52] = _FlowPar.dBk;
+            计算参数[53] = _FlowPar.dRoughNessPipe;
+            计算参数[54] = _FlowPar.dCdCorrect;
+            计算参数[55] = 0;
+            计算参数[56] = _FlowPar.dVFlowb * 86400;//标况自然天
+            计算参数[57] = _FlowPar.dVFlowf * 3600;//工况小时
+            计算参数[58] = _FlowPar.dMFlowb;
+            计算参数[59] = _FlowPar.dEFlowb;
+            计算参数[60] = _FlowPar.dVelocityFlow;
+            计算参数[61] = _FlowPar.dPressLost;
+            计算参数[62] = _FlowPar.dBeta;
+            计算参数[63] = GasProp.dMrx;
+            计算参数[64] = GasProp.dZb;
+            计算参数[65] = GasProp.dZf;
+            计算参数[66] = GasProp.dFpv;
+            计算参数[67] = GasProp.dDb;
+            计算参数[68] = GasProp.dDf;
+            计算参数[69] = GasProp.dRhob;
+            计算参数[70] = GasProp.dRhof;
+            计算参数[71] = GasProp.dRD_Ideal;
+            计算参数[72] = GasProp.dRD_Real;
+            计算参数[73] = GasProp.dHo;
+            计算参数[74] = GasProp.dH;
+            计算参数[75] = GasProp.dS;
+            计算参数[76] = GasProp.dCpi;
+            计算参数[77] = GasProp.dCp;
+            计算参数[78] = GasProp.dCv;
+            计算参数[79] = GasProp.dk;
+            计算参数[80] = GasProp.dKappa;
+            计算参数[81] = GasProp.dSOS;
+            计算参数[82] = GasProp.dCstar;
+            计算参数[83] = GasProp.dHhvMol;
+            计算参数[84] = GasProp.dLhvMol;
+            计算参数[85] = GasProp.dHhvv;
+            计算参数[86] = GasProp.dLhvv;
+            计算参数[87] = GasProp.dHhvm;
+            计算参数[88] = GasProp.dLhvm;
+
+            计算参数[89] = GasProp.dZb11062;
+            计算参数[90] = GasProp.dRhob11062;
+            计算参数[91] = GasProp.dRhof11062;
+            计算参数[92] = GasProp.dRD_Ideal11062;
+            计算参数[93] = GasProp.dRD_Real11062;
+            计算参数[94] = GasProp.dWobbeIndex;
+            计算参数[95] = GasProp.Pc;
+            计算参数[96] = GasProp.TC;
+            计算参数[97] = GasProp.Bzsx;
+            计算参数[98] = GasProp.Bzxx;
+            计算参数[99] = GasProp.TotalC;
+            计算参数[100] = GasProp.C2;
+            计算参数[101] = GasProp.C2j;
+            计算参数[102] = GasProp.C3j;
+            计算参数[103] = GasProp.C4j;
+            计算参数[104] = GasProp.C5j;
+            计算参数[105] = GasProp.C6j;
+            计算参数[106] = GasProp.C3C4;
+
+            StringBuilder sb = new StringBuilder();
+            sb.Append("[");
+            for (int i = 0; i < 计算参数.Length; i++)
+            {
+                sb.Append(计算参数[i] + ",");
+            }
+            string str = sb.Replace(",", "", sb.Length - 1, 1).Append("]").ToString();
+
+            Response.Write(str);
+            Response.End();
+        }
+    }
+}

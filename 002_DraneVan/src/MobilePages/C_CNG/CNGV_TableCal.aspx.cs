@@ -1,0 +1,15 @@
+using DraneVan;
+using System;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+
+namespace DraneVan.MobilePages.C_CNG
+{
+    public partial class CNGV_TableCal : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+        }
+    }
+}

@@ -1,0 +1,137 @@
+using System;
+using System.Linq;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DraneVan;
+using DraneVan;
+using System.Text;
+
+namespace DraneVan.Pages.A_FLowCal
+{
+    public partial class pzCal : System.Web.UI.Page
+    {
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (Request.QueryString["action"] == "Cal")
+            {
+                string[] Par = Request["Par"].Split(',');
+                Flowcal(Par);
+
+            }
+        }
+        private void Flowcal(string[] par)
+        {
+            double[] 组分 = new double[21];
+            double[] 计算参数 = new double[110];
+            for (int i = 0; i < par.Length; i++)
+            {
+                if (i != 11)
+                {
+                    计算参数[i] = double.Parse(par[i]);
+                }
+                else//特殊对待11
+                {
+                    for (int j = 0; j < 21; j++)
+                    {
+                        组分[j] = double.Parse(par[11].Split('_')[j]) / 100;
+                    }
+                }
+            }
+            // par-计算参数
+
+            FlowCal _FlowCal = new FlowCal();
+            NG_Cal.FlowParStruct _FlowPar = new NG_Cal.FlowParStruct();
+            NG_Cal.GasPropsSTRUCT GasProp = new NG_Cal.GasPropsSTRUCT();
+            GasProp.adMixture = 组分;
+            UnitConvert UC = new UnitConvert();
+            _FlowPar.dMeterType = (int)计算参数[0];
+            _FlowPar.dCoreType = (int)计算参数[1];
+            _FlowPar.dFlowCalbz = (int)计算参数[2];
+            _FlowPar.dZcalbz = (int)计算参数[3];
+            _FlowPar.dCbtj = (int)计算参数[4];
+            _FlowPar.dPb_M = 计算参数[5];
+            _FlowPar.dTb_M = 计算参数[6];
+            _FlowPar.dPb_E = 计算参数[7];
+            _FlowPar.dTb_E = 计算参数[8];
+            _FlowPar.dPatmUnit = (int)计算参数[10];
+            _FlowPar.dPatm = UC.Converter("yl", 计算参数[9], _FlowPar.dPatmUnit, 0, 4);
+            _FlowPar.dNG_Compents = GasProp.adMixture;
+            _FlowPar.dPtmode = (int)计算参数[12];
+            _FlowPar.dPipeType = (int)计算参数[13];
+            _FlowPar.dPipeD = 计算参数[14] / 1000;
+            _FlowPar.dLenUnit = (int)计算参数[15];
+            _FlowPar.dPipeDtemp = 计算参数[16];
+            _FlowPar.dPileDtempUint = (int)计算参数[17];
+            _FlowPar.dPipeMaterial = (int)计算参数[18];
+            _FlowPar.dOrificeD = 计算参数[19] / 1000;
+            _FlowPar.dOrificeUnit = (int)计算参数[20];
+            _FlowPar.dOrificeDtemp = 计算参数[21];
+            _FlowPar.dOrificeDtempUnit = (int)计算参数[22];
+            _FlowPar.dOrificeMaterial = (int)计算参数[23];
+            _FlowPar.dOrificeSharpness = (int)计算参数[24];
+            _FlowPar.dOrificeRk = 计算参数[25];
+            _FlowPar.dOrificeRkLenUint = (int)计算参数[26];
+            _FlowPar.dPfUnit = (int)计算参数[28];
+            _FlowPar.dPf = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
+            _FlowPar.dPfType = (int)计算参数[29];
+            _FlowPar.dTfUnit = (int)计算参数[31];
+            _FlowPar.dTf = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
+            _FlowPar.dDpUnit = (int)计算参数[33];
+            _FlowPar.dDp = UC.Converter("yl", 计算参数[32], _FlowPar.dDpUnit, 0, 4);
+            _FlowPar.dVFlowUnit = (int)计算参数[34];
+            _FlowPar.dMFlowUnit = (int)计算参数[35];
+            _FlowPar.dEFlowUnit = (int)计算参数[36];
+            _FlowPar.dCd = 计算参数[37];
+            if (_FlowPar.dPfType == 0)
+            {
+                _FlowPar.dPf = _FlowPar.dPf + _FlowPar.dPatm;
+            }
+
+            GasProp.dCbtj = _FlowPar.dCbtj;
+            GasProp.dPf = _FlowPar.dPf;
+            GasProp.dTf = _FlowPar.dTf;
+            switch (GasProp.dCbtj)//参比状态
+            {
+                case 2:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 273.15;
+                    break;
+                case 1:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 288.15;
+                    break;
+                case 0:
+                    GasProp.dPb = 101325;
+                    GasProp.dTb = 293.15;
+                    break;
+
+            }
+
+            NG_Cal _NG_Cal = new NG_Cal();
+            _NG_Cal.Crit(ref GasProp, 0);//计算
+
+            _FlowCal.NozellFLowCal(ref GasProp, ref _FlowPar);
+            计算参数[56] = _FlowPar.dVFlowb * 86400;//标况自然天
+            计算参数[57] = _FlowPar.dVFlowf * 3600;//工况小时
+            计算参数[58] = _FlowPar.dMFlowb;
+            计算参数[59] = _FlowPar.dEFlowb;
+            计算参数[65] = GasProp.dZf;
+            计算参数[80] = GasProp.dKappa;
+            计算参数[82] = GasProp.dCstar;
+
+            StringBuilder sb = new StringBuilder();
+            sb.Append("[");
+            for (int i = 0; i < 计算参数.Length; i++)
+            {
+                sb.Append(计算参数[i] + ",");
+            }
+            string str = sb.Replace(",", "", sb.Length - 1, 1).Append("]").ToString();
+
+            Response.Write(str);
+            Response.End();
+
+
+        }
+    }
+}
