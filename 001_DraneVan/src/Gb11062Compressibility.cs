@@ -1,0 +1,115 @@
+using System;
+
+/// <summary>
+/// GB/T 11062（ISO 6976）由组成计算发热量、密度、相对密度和沃泊指数
+/// </summary>
+public class Gb11062Compressibility
+{
+    public const double RGAS = 8.314510;                       //摩尔气体常数 J/(mol K)
+    public const double MW_AIR = 28.9626;                      //空气摩尔质量 g/mol
+
+    // Component data in GasCalculator's order (methane, N2, CO2, ethane, propane, water, H2S, H2,
+    // CO, O2, i-butane, n-butane, i-pentane, n-pentane, hexane, heptane, octane, nonane, decane,
+    // helium, argon). Columns of the calorific values are 0, 15, 20 and 25 °C; of the summation
+    // factors 0, 15 and 20 °C.
+    //高位摩尔发热量 kJ/mol
+    private static readonly double[,] Hs = {
+        { 892.97, 891.56, 891.09, 890.63 }, { 0, 0, 0, 0 }, { 0, 0, 0, 0 }, { 1564.34, 1562.14, 1561.41, 1560.69 },
+        { 2224.01, 2221.10, 2220.13, 2219.17 }, { 45.074, 44.433, 44.224, 44.016 }, { 562.94, 562.38, 562.19, 562.01 },
+        { 286.63, 286.15, 285.99, 285.83 }, { 282.80, 282.91, 282.95, 282.98 }, { 0, 0, 0, 0 },
+        { 2874.20, 2870.58, 2869.38, 2868.20 }, { 2883.82, 2879.76, 2878.57, 2877.40 }, { 3535.98, 3531.68, 3530.24, 3528.83 },
+        { 3542.89, 3538.60, 3537.17, 3535.77 }, { 4203.23, 4198.24, 4196.58, 4194.95 }, { 4862.87, 4857.18, 4855.29, 4853.43 },
+        { 5522.40, 5516.01, 5513.88, 5511.80 }, { 6182.91, 6175.82, 6173.46, 6171.15 }, { 6842.69, 6834.90, 6832.31, 6829.77 },
+        { 0, 0, 0, 0 }, { 0, 0, 0, 0 } };
+    //低位摩尔发热量 kJ/mol
+    private static readonly double[,] Hi = {
+        { 802.82, 802.69, 802.65, 802.60 }, { 0, 0, 0, 0 }, { 0, 0, 0, 0 }, { 1429.12, 1428.84, 1428.74, 1428.64 },
+        { 2043.71, 2043.37, 2043.23, 2043.11 }, { 0, 0, 0, 0 }, { 517.87, 517.95, 517.97, 517.99 },
+        { 241.56, 241.72, 241.76, 241.81 }, { 282.80, 282.91, 282.95, 282.98 }, { 0, 0, 0, 0 },
+        { 2648.83, 2648.42, 2648.26, 2648.12 }, { 2658.45, 2657.60, 2657.45, 2657.32 }, { 3265.54, 3265.08, 3264.89, 3264.73 },
+        { 3272.45, 3272.00, 3271.83, 3271.67 }, { 3887.71, 3887.21, 3887.01, 3886.84 }, { 4502.28, 4501.72, 4501.49, 4501.30 },
+        { 5116.73, 5116.11, 5115.87, 5115.66 }, { 5732.17, 5731.49, 5731.22, 5730.99 }, { 6346.88, 6346.14, 6345.85, 6345.59 },
+        { 0, 0, 0, 0 }, { 0, 0, 0, 0 } };
+    //求和因子 √b
+    private static readonly double[,] SqrtB = {
+        { 0.0490, 0.0447, 0.0436 }, { 0.0224, 0.0173, 0.0173 }, { 0.0819, 0.0748, 0.0728 }, { 0.1000, 0.0922, 0.0894 },
+        { 0.1453, 0.1338, 0.1288 }, { 0.2646, 0.2345, 0.2191 }, { 0.1000, 0.1000, 0.1000 }, { 0, 0, 0 },
+        { 0.0265, 0.0224, 0.0200 }, { 0.0316, 0.0283, 0.0265 }, { 0.2049, 0.1789, 0.1703 }, { 0.2069, 0.1871, 0.1783 },
+        { 0.2510, 0.2280, 0.2168 }, { 0.2864, 0.2510, 0.2345 }, { 0.3286, 0.2950, 0.2846 }, { 0.4123, 0.3661, 0.3521 },
+        { 0.5079, 0.4450, 0.4278 }, { 0.6221, 0.5385, 0.5148 }, { 0.7523, 0.6450, 0.6140 }, { 0.0006, 0.0002, 0 },
+        { 0.0316, 0.0283, 0.0265 } };
+    //临界温度 K，临界压力 MPa
+    private static readonly double[] Tc = { 190.56, 126.2, 304.13, 305.32, 369.83, 647.1, 373.1, 33.19, 132.86, 154.58, 407.8, 425.12, 460.4, 469.7, 507.6, 540.2, 568.7, 594.6, 617.7, 5.19, 150.86 };
+    private static readonly double[] Pc = { 4.599, 3.398, 7.377, 4.872, 4.248, 22.064, 8.963, 1.313, 3.494, 5.043, 3.640, 3.796, 3.380, 3.370, 3.025, 2.740, 2.490, 2.290, 2.110, 0.227, 4.898 };
+    //空气压缩因子，0、15、20 °C
+    private static readonly double[] ZAir = { 0.99941, 0.99958, 0.99963 };
+
+    /// <summary>
+    /// Fills the GB/T 11062 results for the composition in the struct. BaseTemperature is both the
+    /// combustion and the metering temperature (0, 15 or 20 °C; others use the nearest column) and
+    /// BasePressure the metering pressure. The flowing density uses FlowingCompressibility, so
+    /// Therm must have run first.
+    /// </summary>
+    public void Run(ref GasCalculator.GasPropsSTRUCT ptAGA10)
+    {
+        double[] x = ptAGA10.adMixture;
+        int col = Column(ptAGA10.BaseTemperature);
+        double mw = 0, hs = 0, hi = 0, sumB = 0;
+        for (int i = 0; i < x.Length; i++)
+        {
+            mw += x[i] * Detail.MolarMass[i];
+            hs += x[i] * Hs[i, col];
+            hi += x[i] * Hi[i, col];
+            sumB += x[i] * SqrtB[i, col];
+        }
+        double Zb = 1 - sumB * sumB;
+        // Molar concentration of the real gas at the metering state, mol/m3.
+        double n = ptAGA10.BasePressure / (RGAS * ptAGA10.BaseTemperature * Zb);
+
+        ptAGA10.MolarHigherHeatingValue = hs;
+        ptAGA10.MolarLowerHeatingValue = hi;
+        ptAGA10.VolumetricHigherHeatingValue = hs * n / 1000;
+        ptAGA10.VolumetricLowerHeatingValue = hi * n / 1000;
+        ptAGA10.MassHigherHeatingValue = hs / mw;
+        ptAGA10.MassLowerHeatingValue = hi / mw;
+        ptAGA10.BaseCompressibility11062 = Zb;
+        ptAGA10.BaseDensity11062 = mw * n / 1000;
+        ptAGA10.FlowingDensity11062 = mw * ptAGA10.FlowingPressure / (RGAS * ptAGA10.FlowingTemperature * ptAGA10.FlowingCompressibility) / 1000;
+        ptAGA10.dRD_Ideal11062 = mw / MW_AIR;
+        ptAGA10.dRD_Real11062 = ptAGA10.dRD_Ideal11062 * ZAir[col] / Zb;
+        ptAGA10.dWobbeIndex = ptAGA10.VolumetricHigherHeatingValue / Math.Sqrt(ptAGA10.dRD_Real11062);
+
+        // Kay's rule for the pseudo-critical state, and the composition sums.
+        ptAGA10.CriticalPressure = 0;
+        ptAGA10.CriticalTemperature = 0;
+        ptAGA10.C2Fraction = 0;
+        for (int i = 0; i < x.Length; i++)
+        {
+            ptAGA10.CriticalPressure += x[i] * Pc[i];
+            ptAGA10.CriticalTemperature += x[i] * Tc[i];
+            ptAGA10.C2Fraction += x[i];
+        }
+        ptAGA10.TotalC = ptAGA10.C2Fraction - x[5];
+        ptAGA10.C2jFraction = x[3];
+        ptAGA10.C3jFraction = x[4];
+        ptAGA10.C4jFraction = x[10] + x[11];
+        ptAGA10.C5jFraction = x[12] + x[13];
+        ptAGA10.C6jFraction = x[14] + x[15] + x[16] + x[17] + x[18];
+        ptAGA10.C3C4Fraction = x[4] + x[10] + x[11];
+    }
+
+    /// <summary>
+    /// 参比温度下空气的压缩因子
+    /// </summary>
+    public static double AirCompressibility(double T)
+    {
+        return ZAir[Column(T)];
+    }
+
+    // 0, 15 or 20 °C column; a temperature between them takes the nearest.
+    private static int Column(double T)
+    {
+        double t = T - 273.15;
+        return t < 7.5 ? 0 : (t < 17.5 ? 1 : 2);
+    }
+}
