@@ -112,26 +112,26 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
 
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
-            sGasProps.dCbtj = (int)Par[4];//参比压力温度
+            sGasProps.ReferenceConditionCode = (int)Par[4];//参比压力温度
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -150,7 +150,7 @@ namespace DraneVan.ASHX
             //大气压强,单位:Pa
             double patm = uconvert.Converter("yl", Par[9], pazhou, 0, 4);
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
             double qidingmin = Par[27];
             double qidingmax = Par[30];
             double yaliumin = Par[39];
@@ -190,16 +190,16 @@ namespace DraneVan.ASHX
                 dr[0] = tArray[i].ToString() + " ℃";
                 for (int j = 0; j < Pshujuday; j++)
                 {
-                    sGasProps.dPf = uconvert.Converter("yl", pArray[j], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
-                    sGasProps.dTf = uconvert.Converter("wd", tArray[i], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+                    sGasProps.FlowingPressure = uconvert.Converter("yl", pArray[j], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+                    sGasProps.FlowingTemperature = uconvert.Converter("wd", tArray[i], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
                     if (dataPfType == 0)//表压
                     {
-                        sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                        sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
                     }
 
                     cal.Zcal(ref sGasProps, 0);
-                    dr[j + 1] = (atm * sGasProps.dPf * sGasProps.dTb * sGasProps.dZb / (sGasProps.dTf * sGasProps.dZf * sGasProps.dPb)).ToString("0.####");
+                    dr[j + 1] = (atm * sGasProps.FlowingPressure * sGasProps.BaseTemperature * sGasProps.BaseCompressibility / (sGasProps.FlowingTemperature * sGasProps.FlowingCompressibility * sGasProps.BasePressure)).ToString("0.####");
 
                     //更新进度
                     numJd++;
@@ -238,26 +238,26 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
 
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
-            sGasProps.dCbtj = (int)Par[4];//参比压力温度
+            sGasProps.ReferenceConditionCode = (int)Par[4];//参比压力温度
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -276,7 +276,7 @@ namespace DraneVan.ASHX
             //大气压强,单位:Pa
             double patm = uconvert.Converter("yl", Par[9], pazhou, 0, 4);
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
             double qidingmin = Par[27];
             double qidingmax = Par[30];
             double yaliumin = Par[39];
@@ -314,16 +314,16 @@ namespace DraneVan.ASHX
                 dr[0] = tArray[i].ToString() + " ℃";
                 for (int j = 0; j < Pshujuday; j++)
                 {
-                    sGasProps.dPf = uconvert.Converter("yl", pArray[j], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
-                    sGasProps.dTf = uconvert.Converter("wd", tArray[i], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+                    sGasProps.FlowingPressure = uconvert.Converter("yl", pArray[j], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+                    sGasProps.FlowingTemperature = uconvert.Converter("wd", tArray[i], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
                     if (dataPfType == 0)//表压
                     {
-                        sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                        sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
                     }
 
                     cal.Zcal(ref sGasProps, 0);
-                    dr[j + 1] = (sGasProps.dZf).ToString("0.######");
+                    dr[j + 1] = (sGasProps.FlowingCompressibility).ToString("0.######");
 
                     //更新进度
                     numJd++;
@@ -363,12 +363,12 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
 
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
-            sGasProps.dCbtj = (int)Par[4];//参比压力温度
+            sGasProps.ReferenceConditionCode = (int)Par[4];//参比压力温度
 
             int dataPfUnit = (int)Par[28];//压力单位，数据单位:MPa:0,KPa:1,Bar:2,PSIa:6,Psia:7
 
@@ -380,26 +380,26 @@ namespace DraneVan.ASHX
             //大气压强,单位:Pa
             double patm = uconvert.Converter("yl", Par[9], pazhou, 0, 4);
 
-            sGasProps.dPf = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
-            sGasProps.dTf = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sGasProps.FlowingPressure = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+            sGasProps.FlowingTemperature = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
             if (dataPfType == 0)//表压
             {
-                sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
             }
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -407,34 +407,34 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Zcal(ref sGasProps, 0);
 
             double atm = Par[37];
 
-            double V1 = atm * sGasProps.dPf * sGasProps.dTb * sGasProps.dZb / (sGasProps.dTf * sGasProps.dZf * sGasProps.dPb);//强制供气状态体积，m3
+            double V1 = atm * sGasProps.FlowingPressure * sGasProps.BaseTemperature * sGasProps.BaseCompressibility / (sGasProps.FlowingTemperature * sGasProps.FlowingCompressibility * sGasProps.BasePressure);//强制供气状态体积，m3
 
-            sGasProps.dPf = uconvert.Converter("yl", Par[38], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
-            sGasProps.dTf = uconvert.Converter("wd", Par[39], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sGasProps.FlowingPressure = uconvert.Converter("yl", Par[38], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+            sGasProps.FlowingTemperature = uconvert.Converter("wd", Par[39], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
             if (dataPfType == 0)//表压
             {
-                sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
             }
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -444,11 +444,11 @@ namespace DraneVan.ASHX
 
             cal.Zcal(ref sGasProps, 0);
 
-            double V2 = atm * sGasProps.dPf * sGasProps.dTb * sGasProps.dZb / (sGasProps.dTf * sGasProps.dZf * sGasProps.dPb);//强制供气状态体积，m3
+            double V2 = atm * sGasProps.FlowingPressure * sGasProps.BaseTemperature * sGasProps.BaseCompressibility / (sGasProps.FlowingTemperature * sGasProps.FlowingCompressibility * sGasProps.BasePressure);//强制供气状态体积，m3
 
             Par[63] = V2 - V1;
 
-            Par[64] = (V2 - V1) * sGasProps.dRhob;
+            Par[64] = (V2 - V1) * sGasProps.BaseDensity;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
@@ -484,22 +484,22 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
 
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
-            sGasProps.dCbtj = (int)Par[4];//参比压力温度
+            sGasProps.ReferenceConditionCode = (int)Par[4];//参比压力温度
 
             int dataPfUnit = (int)Par[28];//压力单位，数据单位:MPa:0,KPa:1,Bar:2,PSIa:6,Psia:7
 
-            sGasProps.dPf = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+            sGasProps.FlowingPressure = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
 
             int dataPfType = (int)Par[29];//压力类型
 
             int dataTpe = (int)Par[31];//温度单位
 
-            sGasProps.dTf = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sGasProps.FlowingTemperature = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
             int pazhou = (int)Par[10];//atm 单位
             //大气压强,单位:Pa
@@ -507,22 +507,22 @@ namespace DraneVan.ASHX
 
             if (dataPfType == 0)//表压
             {
-                sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
             }
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -530,17 +530,17 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Zcal(ref sGasProps, 0);
 
             double atm = Par[37];
 
-            double V = atm * sGasProps.dPf * sGasProps.dTb * sGasProps.dZb / (sGasProps.dTf * sGasProps.dZf * sGasProps.dPb);//强制供气状态体积，m3
+            double V = atm * sGasProps.FlowingPressure * sGasProps.BaseTemperature * sGasProps.BaseCompressibility / (sGasProps.FlowingTemperature * sGasProps.FlowingCompressibility * sGasProps.BasePressure);//强制供气状态体积，m3
 
             Par[63] = V;
 
-            Par[64] = V * sGasProps.dRhob;
+            Par[64] = V * sGasProps.BaseDensity;
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
             for (int i = 0; i < Par.Length; i++)
@@ -575,22 +575,22 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
 
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
-            sGasProps.dCbtj = (int)Par[4];//参比压力温度
+            sGasProps.ReferenceConditionCode = (int)Par[4];//参比压力温度
 
             int dataPfUnit = (int)Par[28];//压力单位，数据单位:MPa:0,KPa:1,Bar:2,PSIa:6,Psia:7
 
-            sGasProps.dPf = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
+            sGasProps.FlowingPressure = uconvert.Converter("yl", Par[27], dataPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa,表压
 
             int dataPfType = (int)Par[29];//压力类型
 
             int dataTpe = (int)Par[31];//温度单位
 
-            sGasProps.dTf = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sGasProps.FlowingTemperature = uconvert.Converter("wd", Par[30], dataTpe, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
 
             int pazhou = (int)Par[10];//atm 单位
@@ -600,22 +600,22 @@ namespace DraneVan.ASHX
 
             if (dataPfType == 0)//表压
             {
-                sGasProps.dPf = sGasProps.dPf + patm;//绝压
+                sGasProps.FlowingPressure = sGasProps.FlowingPressure + patm;//绝压
             }
 
-            switch (sGasProps.dCbtj)//参比压力，温度
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -623,55 +623,55 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Crit(ref sGasProps, 0);
 
-            Par[63] = sGasProps.dMrx;
-            Par[64] = sGasProps.dZb;
-            Par[65] = sGasProps.dZf;
-            Par[66] = sGasProps.dFpv;
-            Par[67] = sGasProps.dDb;
-            Par[68] = sGasProps.dDf;
-            Par[69] = sGasProps.dRhob;
-            Par[70] = sGasProps.dRhof;
+            Par[63] = sGasProps.MolecularWeight;
+            Par[64] = sGasProps.BaseCompressibility;
+            Par[65] = sGasProps.FlowingCompressibility;
+            Par[66] = sGasProps.SupercompressibilityFactor;
+            Par[67] = sGasProps.BaseDensityRatio;
+            Par[68] = sGasProps.FlowingDensityRatio;
+            Par[69] = sGasProps.BaseDensity;
+            Par[70] = sGasProps.FlowingDensity;
             Par[71] = sGasProps.dRD_Ideal;
             Par[72] = sGasProps.dRD_Real;
-            Par[73] = sGasProps.dHo;
-            Par[74] = sGasProps.dH;
-            Par[75] = sGasProps.dS;
-            Par[76] = sGasProps.dCpi;
-            Par[77] = sGasProps.dCp;
-            Par[78] = sGasProps.dCv;
-            Par[79] = sGasProps.dk;
+            Par[73] = sGasProps.IdealEnthalpy;
+            Par[74] = sGasProps.Enthalpy;
+            Par[75] = sGasProps.Entropy;
+            Par[76] = sGasProps.IdealHeatCapacityRatio;
+            Par[77] = sGasProps.HeatCapacityPressure;
+            Par[78] = sGasProps.HeatCapacityVolume;
+            Par[79] = sGasProps.HeatCapacityRatio;
             Par[80] = sGasProps.dKappa;
-            Par[81] = sGasProps.dSOS;
+            Par[81] = sGasProps.SpeedOfSoundValue;
             Par[82] = sGasProps.dCstar;
-            Par[83] = sGasProps.dHhvMol;
-            Par[84] = sGasProps.dLhvMol;
-            Par[85] = sGasProps.dHhvv;
-            Par[86] = sGasProps.dLhvv;
-            Par[87] = sGasProps.dHhvm;
-            Par[88] = sGasProps.dLhvm;
-            Par[89] = sGasProps.dZb11062;
-            Par[90] = sGasProps.dRhob11062;
-            Par[91] = sGasProps.dRhof11062;
+            Par[83] = sGasProps.MolarHigherHeatingValue;
+            Par[84] = sGasProps.MolarLowerHeatingValue;
+            Par[85] = sGasProps.VolumetricHigherHeatingValue;
+            Par[86] = sGasProps.VolumetricLowerHeatingValue;
+            Par[87] = sGasProps.MassHigherHeatingValue;
+            Par[88] = sGasProps.MassLowerHeatingValue;
+            Par[89] = sGasProps.BaseCompressibility11062;
+            Par[90] = sGasProps.BaseDensity11062;
+            Par[91] = sGasProps.FlowingDensity11062;
             Par[92] = sGasProps.dRD_Ideal11062;
             Par[93] = sGasProps.dRD_Real11062;
             Par[94] = sGasProps.dWobbeIndex;
 
-            Par[95] = sGasProps.Pc;
-            Par[96] = sGasProps.TC;
-            Par[97] = sGasProps.Bzsx;
-            Par[98] = sGasProps.Bzxx;
+            Par[95] = sGasProps.CriticalPressure;
+            Par[96] = sGasProps.CriticalTemperature;
+            Par[97] = sGasProps.BzsxCoefficient;
+            Par[98] = sGasProps.BzxxCoefficient;
             Par[99] = sGasProps.TotalC;
-            Par[100] = sGasProps.C2;
-            Par[101] = sGasProps.C2j;
-            Par[102] = sGasProps.C3j;
-            Par[103] = sGasProps.C4j;
-            Par[104] = sGasProps.C5j;
-            Par[105] = sGasProps.C6j;
-            Par[106] = sGasProps.C3C4;
+            Par[100] = sGasProps.C2Fraction;
+            Par[101] = sGasProps.C2jFraction;
+            Par[102] = sGasProps.C3jFraction;
+            Par[103] = sGasProps.C4jFraction;
+            Par[104] = sGasProps.C5jFraction;
+            Par[105] = sGasProps.C6jFraction;
+            Par[106] = sGasProps.C3C4Fraction;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
@@ -707,21 +707,21 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.FlowParStruct sFlowParStruct = new NG_Cal.FlowParStruct();
+            GasCalculator.FlowParStruct sFlowParStruct = new GasCalculator.FlowParStruct();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
             sFlowParStruct.dMeterType = (int)Par[0];
             sFlowParStruct.dCoreType = (int)Par[1];
             sFlowParStruct.dFlowCalbz = (int)Par[2];
-            sFlowParStruct.dZcalbz = (int)Par[3];
-            sFlowParStruct.dCbtj = (int)Par[4];
-            sFlowParStruct.dPb_M = Par[5];
-            sFlowParStruct.dTb_M = Par[6];
-            sFlowParStruct.dPb_E = Par[7];
-            sFlowParStruct.dTb_E = Par[8];
+            sFlowParStruct.CompressibilityType = (int)Par[3];
+            sFlowParStruct.ReferenceCondition = (int)Par[4];
+            sFlowParStruct.MeasuredBasePressure = Par[5];
+            sFlowParStruct.MeasuredBaseTemperature = Par[6];
+            sFlowParStruct.ExpectedBasePressure = Par[7];
+            sFlowParStruct.ExpectedBaseTemperature = Par[8];
 
             sFlowParStruct.dPatmUnit = (int)Par[10];
             sFlowParStruct.dPatm = uconvert.Converter("yl", Par[9], sFlowParStruct.dPatmUnit, 0, 4);
@@ -745,41 +745,41 @@ namespace DraneVan.ASHX
             sFlowParStruct.dOrificeRkLenUint = (int)Par[26];
 
             sFlowParStruct.dPfUnit = (int)Par[28];
-            sFlowParStruct.dPf = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
+            sFlowParStruct.FlowPressure = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
 
             sFlowParStruct.dPfType = (int)Par[29];
             sFlowParStruct.dTfUnit = (int)Par[31];
-            sFlowParStruct.dTf = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sFlowParStruct.FlowTemperature = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
             sFlowParStruct.dDpUnit = (int)Par[33];
-            sFlowParStruct.dDp = uconvert.Converter("yl", Par[32], sFlowParStruct.dDpUnit, 0, 4);
+            sFlowParStruct.DifferentialPressure = uconvert.Converter("yl", Par[32], sFlowParStruct.dDpUnit, 0, 4);
             sFlowParStruct.dVFlowUnit = (int)Par[34];
             sFlowParStruct.dMFlowUnit = (int)Par[35];
             sFlowParStruct.dEFlowUnit = (int)Par[36];
-            sFlowParStruct.dCd = Par[37];
+            sFlowParStruct.DischargeCoefficient = Par[37];
 
             if (sFlowParStruct.dPfType == 0)//表压
             {
-                sFlowParStruct.dPf = sFlowParStruct.dPf + sFlowParStruct.dPatm;//绝压
+                sFlowParStruct.FlowPressure = sFlowParStruct.FlowPressure + sFlowParStruct.dPatm;//绝压
             }
 
 
-            sGasProps.dCbtj = sFlowParStruct.dCbtj;
-            sGasProps.dPf = sFlowParStruct.dPf;
-            sGasProps.dTf = sFlowParStruct.dTf;
-            switch (sGasProps.dCbtj)//参比压力，温度
+            sGasProps.ReferenceConditionCode = sFlowParStruct.ReferenceCondition;
+            sGasProps.FlowingPressure = sFlowParStruct.FlowPressure;
+            sGasProps.FlowingTemperature = sFlowParStruct.FlowTemperature;
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -787,19 +787,19 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Crit(ref sGasProps, 0);
 
             flowcal.NozellFLowCal(ref sGasProps, ref sFlowParStruct);
 
-            Par[56] = sFlowParStruct.dVFlowb * 24 * 3600;
+            Par[56] = sFlowParStruct.BaseVolumeFlow * 24 * 3600;
             Par[57] = sFlowParStruct.dVFlowf * 3600;
             Par[58] = sFlowParStruct.dMFlowb;
             Par[59] = sFlowParStruct.dEFlowb;
 
-            Par[64] = sGasProps.dZb;
-            Par[65] = sGasProps.dZf;
+            Par[64] = sGasProps.BaseCompressibility;
+            Par[65] = sGasProps.FlowingCompressibility;
             Par[80] = sGasProps.dKappa;
             Par[82] = sGasProps.dCstar;
 
@@ -837,21 +837,21 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.FlowParStruct sFlowParStruct = new NG_Cal.FlowParStruct();
+            GasCalculator.FlowParStruct sFlowParStruct = new GasCalculator.FlowParStruct();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
             sFlowParStruct.dMeterType = (int)Par[0];
             sFlowParStruct.dCoreType = (int)Par[1];
             sFlowParStruct.dFlowCalbz = (int)Par[2];
-            sFlowParStruct.dZcalbz = (int)Par[3];
-            sFlowParStruct.dCbtj = (int)Par[4];
-            sFlowParStruct.dPb_M = Par[5];
-            sFlowParStruct.dTb_M = Par[6];
-            sFlowParStruct.dPb_E = Par[7];
-            sFlowParStruct.dTb_E = Par[8];
+            sFlowParStruct.CompressibilityType = (int)Par[3];
+            sFlowParStruct.ReferenceCondition = (int)Par[4];
+            sFlowParStruct.MeasuredBasePressure = Par[5];
+            sFlowParStruct.MeasuredBaseTemperature = Par[6];
+            sFlowParStruct.ExpectedBasePressure = Par[7];
+            sFlowParStruct.ExpectedBaseTemperature = Par[8];
 
             sFlowParStruct.dPatmUnit = (int)Par[10];
             sFlowParStruct.dPatm = uconvert.Converter("yl", Par[9], sFlowParStruct.dPatmUnit, 0, 4);
@@ -875,11 +875,11 @@ namespace DraneVan.ASHX
             sFlowParStruct.dOrificeRkLenUint = (int)Par[26];
 
             sFlowParStruct.dPfUnit = (int)Par[28];
-            sFlowParStruct.dPf = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
+            sFlowParStruct.FlowPressure = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
 
             sFlowParStruct.dPfType = (int)Par[29];
             sFlowParStruct.dTfUnit = (int)Par[31];
-            sFlowParStruct.dTf = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sFlowParStruct.FlowTemperature = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
             sFlowParStruct.dMeterFactor = (int)Par[37];//流量计系数类型
             sFlowParStruct.dPulseNum = Par[32];//脉冲数
 
@@ -889,26 +889,26 @@ namespace DraneVan.ASHX
 
             if (sFlowParStruct.dPfType == 0)//表压
             {
-                sFlowParStruct.dPf = sFlowParStruct.dPf + sFlowParStruct.dPatm;//绝压
+                sFlowParStruct.FlowPressure = sFlowParStruct.FlowPressure + sFlowParStruct.dPatm;//绝压
             }
 
 
-            sGasProps.dCbtj = sFlowParStruct.dCbtj;
-            sGasProps.dPf = sFlowParStruct.dPf;
-            sGasProps.dTf = sFlowParStruct.dTf;
-            switch (sGasProps.dCbtj)//参比压力，温度
+            sGasProps.ReferenceConditionCode = sFlowParStruct.ReferenceCondition;
+            sGasProps.FlowingPressure = sFlowParStruct.FlowPressure;
+            sGasProps.FlowingTemperature = sFlowParStruct.FlowTemperature;
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -916,19 +916,19 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Crit(ref sGasProps, 0);
 
             flowcal.SdFlowCal(ref sGasProps, ref sFlowParStruct);
 
-            Par[56] = sFlowParStruct.dVFlowb * 24 * 3600;
+            Par[56] = sFlowParStruct.BaseVolumeFlow * 24 * 3600;
             Par[57] = sFlowParStruct.dVFlowf * 3600;
             Par[58] = sFlowParStruct.dMFlowb;
             Par[59] = sFlowParStruct.dEFlowb;
 
-            Par[64] = sGasProps.dZb;
-            Par[65] = sGasProps.dZf;
+            Par[64] = sGasProps.BaseCompressibility;
+            Par[65] = sGasProps.FlowingCompressibility;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");
@@ -964,21 +964,21 @@ namespace DraneVan.ASHX
 
             FlowCal flowcal = new FlowCal();
 
-            NG_Cal.FlowParStruct sFlowParStruct = new NG_Cal.FlowParStruct();
+            GasCalculator.FlowParStruct sFlowParStruct = new GasCalculator.FlowParStruct();
 
-            NG_Cal.GasPropsSTRUCT sGasProps = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.GasPropsSTRUCT sGasProps = new GasCalculator.GasPropsSTRUCT();
             sGasProps.adMixture = adMixture;
             UnitConvert uconvert = new UnitConvert();
 
             sFlowParStruct.dMeterType = (int)Par[0];
             sFlowParStruct.dCoreType = (int)Par[1];
             sFlowParStruct.dFlowCalbz = (int)Par[2];
-            sFlowParStruct.dZcalbz = (int)Par[3];
-            sFlowParStruct.dCbtj = (int)Par[4];
-            sFlowParStruct.dPb_M = Par[5];
-            sFlowParStruct.dTb_M = Par[6];
-            sFlowParStruct.dPb_E = Par[7];
-            sFlowParStruct.dTb_E = Par[8];
+            sFlowParStruct.CompressibilityType = (int)Par[3];
+            sFlowParStruct.ReferenceCondition = (int)Par[4];
+            sFlowParStruct.MeasuredBasePressure = Par[5];
+            sFlowParStruct.MeasuredBaseTemperature = Par[6];
+            sFlowParStruct.ExpectedBasePressure = Par[7];
+            sFlowParStruct.ExpectedBaseTemperature = Par[8];
 
             sFlowParStruct.dPatmUnit = (int)Par[10];
             sFlowParStruct.dPatm = uconvert.Converter("yl", Par[9], sFlowParStruct.dPatmUnit, 0, 4);
@@ -1002,40 +1002,40 @@ namespace DraneVan.ASHX
             sFlowParStruct.dOrificeRkLenUint = (int)Par[26];
 
             sFlowParStruct.dPfUnit = (int)Par[28];
-            sFlowParStruct.dPf = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
+            sFlowParStruct.FlowPressure = uconvert.Converter("yl", Par[27], sFlowParStruct.dPfUnit, 0, 4);//压力，数据转换成0.4进行计算,单位:MPa
 
             sFlowParStruct.dPfType = (int)Par[29];
             sFlowParStruct.dTfUnit = (int)Par[31];
-            sFlowParStruct.dTf = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
+            sFlowParStruct.FlowTemperature = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
 
             sFlowParStruct.dDpUnit = (int)Par[33];
-            sFlowParStruct.dDp = uconvert.Converter("yl", Par[32], sFlowParStruct.dDpUnit, 0, 4);
+            sFlowParStruct.DifferentialPressure = uconvert.Converter("yl", Par[32], sFlowParStruct.dDpUnit, 0, 4);
             sFlowParStruct.dVFlowUnit = (int)Par[34];
             sFlowParStruct.dMFlowUnit = (int)Par[35];
             sFlowParStruct.dEFlowUnit = (int)Par[36];
 
             if (sFlowParStruct.dPfType == 0)//表压
             {
-                sFlowParStruct.dPf = sFlowParStruct.dPf + sFlowParStruct.dPatm;//绝压
+                sFlowParStruct.FlowPressure = sFlowParStruct.FlowPressure + sFlowParStruct.dPatm;//绝压
             }
 
 
-            sGasProps.dCbtj = sFlowParStruct.dCbtj;
-            sGasProps.dPf = sFlowParStruct.dPf;
-            sGasProps.dTf = sFlowParStruct.dTf;
-            switch (sGasProps.dCbtj)//参比压力，温度
+            sGasProps.ReferenceConditionCode = sFlowParStruct.ReferenceCondition;
+            sGasProps.FlowingPressure = sFlowParStruct.FlowPressure;
+            sGasProps.FlowingTemperature = sFlowParStruct.FlowTemperature;
+            switch (sGasProps.ReferenceConditionCode)//参比压力，温度
             {
                 case 2:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 273.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 288.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    sGasProps.dPb = 101325;
-                    sGasProps.dTb = 293.15;
+                    sGasProps.BasePressure = 101325;
+                    sGasProps.BaseTemperature = 293.15;
                     break;
                 default:
                     {
@@ -1043,75 +1043,75 @@ namespace DraneVan.ASHX
                     }
             }
 
-            NG_Cal cal = new NG_Cal();
+            GasCalculator cal = new GasCalculator();
 
             cal.Crit(ref sGasProps, 0);
 
             flowcal.OFlowCal(ref sGasProps, ref sFlowParStruct);
 
-            Par[45] = sFlowParStruct.dCd;
-            Par[46] = sFlowParStruct.dE;
-            Par[47] = sFlowParStruct.dFG;
-            Par[48] = sFlowParStruct.dFT;
+            Par[45] = sFlowParStruct.DischargeCoefficient;
+            Par[46] = sFlowParStruct.BetaRatioE;
+            Par[47] = sFlowParStruct.GravityFactor;
+            Par[48] = sFlowParStruct.TemperatureFactor;
             Par[49] = sFlowParStruct.dDViscosity;
             Par[50] = sFlowParStruct.dDExpCoefficient;
             Par[51] = sFlowParStruct.dRnPipe;
-            Par[52] = sFlowParStruct.dBk;
+            Par[52] = sFlowParStruct.BulkModulus;
             Par[53] = sFlowParStruct.dRoughNessPipe;
             Par[54] = sFlowParStruct.dCdCorrect;
             Par[55] = 0;
-            Par[56] = sFlowParStruct.dVFlowb * 24 * 3600;
+            Par[56] = sFlowParStruct.BaseVolumeFlow * 24 * 3600;
             Par[57] = sFlowParStruct.dVFlowf * 3600;
             Par[58] = sFlowParStruct.dMFlowb;
             Par[59] = sFlowParStruct.dEFlowb;
             Par[60] = sFlowParStruct.dVelocityFlow;
             Par[61] = sFlowParStruct.dPressLost;
             Par[62] = sFlowParStruct.dBeta;
-            Par[63] = sGasProps.dMrx;
-            Par[64] = sGasProps.dZb;
-            Par[65] = sGasProps.dZf;
-            Par[66] = sGasProps.dFpv;
-            Par[67] = sGasProps.dDb;
-            Par[68] = sGasProps.dDf;
-            Par[69] = sGasProps.dRhob;
-            Par[70] = sGasProps.dRhof;
+            Par[63] = sGasProps.MolecularWeight;
+            Par[64] = sGasProps.BaseCompressibility;
+            Par[65] = sGasProps.FlowingCompressibility;
+            Par[66] = sGasProps.SupercompressibilityFactor;
+            Par[67] = sGasProps.BaseDensityRatio;
+            Par[68] = sGasProps.FlowingDensityRatio;
+            Par[69] = sGasProps.BaseDensity;
+            Par[70] = sGasProps.FlowingDensity;
             Par[71] = sGasProps.dRD_Ideal;
             Par[72] = sGasProps.dRD_Real;
-            Par[73] = sGasProps.dHo;
-            Par[74] = sGasProps.dH;
-            Par[75] = sGasProps.dS;
-            Par[76] = sGasProps.dCpi;
-            Par[77] = sGasProps.dCp;
-            Par[78] = sGasProps.dCv;
-            Par[79] = sGasProps.dk;
+            Par[73] = sGasProps.IdealEnthalpy;
+            Par[74] = sGasProps.Enthalpy;
+            Par[75] = sGasProps.Entropy;
+            Par[76] = sGasProps.IdealHeatCapacityRatio;
+            Par[77] = sGasProps.HeatCapacityPressure;
+            Par[78] = sGasProps.HeatCapacityVolume;
+            Par[79] = sGasProps.HeatCapacityRatio;
             Par[80] = sGasProps.dKappa;
-            Par[81] = sGasProps.dSOS;
+            Par[81] = sGasProps.SpeedOfSoundValue;
             Par[82] = sGasProps.dCstar;
-            Par[83] = sGasProps.dHhvMol;
-            Par[84] = sGasProps.dLhvMol;
-            Par[85] = sGasProps.dHhvv;
-            Par[86] = sGasProps.dLhvv;
-            Par[87] = sGasProps.dHhvm;
-            Par[88] = sGasProps.dLhvm;
-            Par[89] = sGasProps.dZb11062;
-            Par[90] = sGasProps.dRhob11062;
-            Par[91] = sGasProps.dRhof11062;
+            Par[83] = sGasProps.MolarHigherHeatingValue;
+            Par[84] = sGasProps.MolarLowerHeatingValue;
+            Par[85] = sGasProps.VolumetricHigherHeatingValue;
+            Par[86] = sGasProps.VolumetricLowerHeatingValue;
+            Par[87] = sGasProps.MassHigherHeatingValue;
+            Par[88] = sGasProps.MassLowerHeatingValue;
+            Par[89] = sGasProps.BaseCompressibility11062;
+            Par[90] = sGasProps.BaseDensity11062;
+            Par[91] = sGasProps.FlowingDensity11062;
             Par[92] = sGasProps.dRD_Ideal11062;
             Par[93] = sGasProps.dRD_Real11062;
             Par[94] = sGasProps.dWobbeIndex;
 
-            Par[95] = sGasProps.Pc;
-            Par[96] = sGasProps.TC;
-            Par[97] = sGasProps.Bzsx;
-            Par[98] = sGasProps.Bzxx;
+            Par[95] = sGasProps.CriticalPressure;
+            Par[96] = sGasProps.CriticalTemperature;
+            Par[97] = sGasProps.BzsxCoefficient;
+            Par[98] = sGasProps.BzxxCoefficient;
             Par[99] = sGasProps.TotalC;
-            Par[100] = sGasProps.C2;
-            Par[101] = sGasProps.C2j;
-            Par[102] = sGasProps.C3j;
-            Par[103] = sGasProps.C4j;
-            Par[104] = sGasProps.C5j;
-            Par[105] = sGasProps.C6j;
-            Par[106] = sGasProps.C3C4;
+            Par[100] = sGasProps.C2Fraction;
+            Par[101] = sGasProps.C2jFraction;
+            Par[102] = sGasProps.C3jFraction;
+            Par[103] = sGasProps.C4jFraction;
+            Par[104] = sGasProps.C5jFraction;
+            Par[105] = sGasProps.C6jFraction;
+            Par[106] = sGasProps.C3C4Fraction;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");

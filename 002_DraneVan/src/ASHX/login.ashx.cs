@@ -1,12 +1,13 @@
 using System;
 using System.Web;
+using System.Web.SessionState;
 using System.Data;
 using MySql.Data.MySqlClient;
 using DraneVan.Tools;
 
 namespace DraneVan.ASHX
 {
-    public class login : IHttpHandler
+    public class login : IHttpHandler, IRequiresSessionState
     {
 
         public void ProcessRequest(HttpContext context)

@@ -42,19 +42,19 @@ namespace DraneVan.MobilePages.A_FlowCal
             // par-计算参数
 
             FlowCal _FlowCal = new FlowCal();
-            NG_Cal.FlowParStruct _FlowPar = new NG_Cal.FlowParStruct();
-            NG_Cal.GasPropsSTRUCT GasProp = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.FlowParStruct _FlowPar = new GasCalculator.FlowParStruct();
+            GasCalculator.GasPropsSTRUCT GasProp = new GasCalculator.GasPropsSTRUCT();
             GasProp.adMixture = 组分;
             UnitConvert UC = new UnitConvert();
             _FlowPar.dMeterType = (int)计算参数[0];
             _FlowPar.dCoreType = (int)计算参数[1];
             _FlowPar.dFlowCalbz = (int)计算参数[2];
-            _FlowPar.dZcalbz = (int)计算参数[3];
-            _FlowPar.dCbtj = (int)计算参数[4];
-            _FlowPar.dPb_M = 计算参数[5];
-            _FlowPar.dTb_M = 计算参数[6];
-            _FlowPar.dPb_E = 计算参数[7];
-            _FlowPar.dTb_E = 计算参数[8];
+            _FlowPar.CompressibilityType = (int)计算参数[3];
+            _FlowPar.ReferenceCondition = (int)计算参数[4];
+            _FlowPar.MeasuredBasePressure = 计算参数[5];
+            _FlowPar.MeasuredBaseTemperature = 计算参数[6];
+            _FlowPar.ExpectedBasePressure = 计算参数[7];
+            _FlowPar.ExpectedBaseTemperature = 计算参数[8];
             _FlowPar.dPatmUnit = (int)计算参数[10];
             _FlowPar.dPatm = UC.Converter("yl", 计算参数[9], _FlowPar.dPatmUnit, 0, 4);
             _FlowPar.dNG_Compents = GasProp.adMixture;
@@ -74,111 +74,111 @@ namespace DraneVan.MobilePages.A_FlowCal
             _FlowPar.dOrificeRk = 计算参数[25];
             _FlowPar.dOrificeRkLenUint = (int)计算参数[26];
             _FlowPar.dPfUnit = (int)计算参数[28];
-            _FlowPar.dPf = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
+            _FlowPar.FlowPressure = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
             _FlowPar.dPfType = (int)计算参数[29];
             _FlowPar.dTfUnit = (int)计算参数[31];
-            _FlowPar.dTf = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
+            _FlowPar.FlowTemperature = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
             _FlowPar.dDpUnit = (int)计算参数[33];
-            _FlowPar.dDp = UC.Converter("yl", 计算参数[32], _FlowPar.dDpUnit, 0, 4);
+            _FlowPar.DifferentialPressure = UC.Converter("yl", 计算参数[32], _FlowPar.dDpUnit, 0, 4);
             _FlowPar.dVFlowUnit = (int)计算参数[34];
             _FlowPar.dMFlowUnit = (int)计算参数[35];
             _FlowPar.dEFlowUnit = (int)计算参数[36];
 
             if (_FlowPar.dPfType == 0)
             {
-                _FlowPar.dPf = _FlowPar.dPf + _FlowPar.dPatm;
+                _FlowPar.FlowPressure = _FlowPar.FlowPressure + _FlowPar.dPatm;
             }
 
-            GasProp.dCbtj = _FlowPar.dCbtj;
-            GasProp.dPf = _FlowPar.dPf;
-            GasProp.dTf = _FlowPar.dTf;
-            switch (GasProp.dCbtj)//参比状态
+            GasProp.ReferenceConditionCode = _FlowPar.ReferenceCondition;
+            GasProp.FlowingPressure = _FlowPar.FlowPressure;
+            GasProp.FlowingTemperature = _FlowPar.FlowTemperature;
+            switch (GasProp.ReferenceConditionCode)//参比状态
             {
                 case 2:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 273.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 288.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 293.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 293.15;
                     break;
 
             }
 
-            NG_Cal _NG_Cal = new NG_Cal();
+            GasCalculator _NG_Cal = new GasCalculator();
             _NG_Cal.Crit(ref GasProp, 0);//计算
 
             _FlowCal.OFlowCal(ref GasProp, ref _FlowPar);
 
 
             //输出计算结果
-            计算参数[45] = _FlowPar.dCd;
-            计算参数[46] = _FlowPar.dE;
-            计算参数[47] = _FlowPar.dFG;
-            计算参数[48] = _FlowPar.dFT;
+            计算参数[45] = _FlowPar.DischargeCoefficient;
+            计算参数[46] = _FlowPar.BetaRatioE;
+            计算参数[47] = _FlowPar.GravityFactor;
+            计算参数[48] = _FlowPar.TemperatureFactor;
             计算参数[49] = _FlowPar.dDViscosity;
             计算参数[50] = _FlowPar.dDExpCoefficient;
             计算参数[51] = _FlowPar.dRnPipe;
-            计算参数[52] = _FlowPar.dBk;
+            计算参数[52] = _FlowPar.BulkModulus;
             计算参数[53] = _FlowPar.dRoughNessPipe;
             计算参数[54] = _FlowPar.dCdCorrect;
             计算参数[55] = 0;
-            计算参数[56] = _FlowPar.dVFlowb * 86400;//标况自然天
+            计算参数[56] = _FlowPar.BaseVolumeFlow * 86400;//标况自然天
             计算参数[57] = _FlowPar.dVFlowf * 3600;//工况小时
             计算参数[58] = _FlowPar.dMFlowb;
             计算参数[59] = _FlowPar.dEFlowb;
             计算参数[60] = _FlowPar.dVelocityFlow;
             计算参数[61] = _FlowPar.dPressLost;
             计算参数[62] = _FlowPar.dBeta;
-            计算参数[63] = GasProp.dMrx;
-            计算参数[64] = GasProp.dZb;
-            计算参数[65] = GasProp.dZf;
-            计算参数[66] = GasProp.dFpv;
-            计算参数[67] = GasProp.dDb;
-            计算参数[68] = GasProp.dDf;
-            计算参数[69] = GasProp.dRhob;
-            计算参数[70] = GasProp.dRhof;
+            计算参数[63] = GasProp.MolecularWeight;
+            计算参数[64] = GasProp.BaseCompressibility;
+            计算参数[65] = GasProp.FlowingCompressibility;
+            计算参数[66] = GasProp.SupercompressibilityFactor;
+            计算参数[67] = GasProp.BaseDensityRatio;
+            计算参数[68] = GasProp.FlowingDensityRatio;
+            计算参数[69] = GasProp.BaseDensity;
+            计算参数[70] = GasProp.FlowingDensity;
             计算参数[71] = GasProp.dRD_Ideal;
             计算参数[72] = GasProp.dRD_Real;
-            计算参数[73] = GasProp.dHo;
-            计算参数[74] = GasProp.dH;
-            计算参数[75] = GasProp.dS;
-            计算参数[76] = GasProp.dCpi;
-            计算参数[77] = GasProp.dCp;
-            计算参数[78] = GasProp.dCv;
-            计算参数[79] = GasProp.dk;
+            计算参数[73] = GasProp.IdealEnthalpy;
+            计算参数[74] = GasProp.Enthalpy;
+            计算参数[75] = GasProp.Entropy;
+            计算参数[76] = GasProp.IdealHeatCapacityRatio;
+            计算参数[77] = GasProp.HeatCapacityPressure;
+            计算参数[78] = GasProp.HeatCapacityVolume;
+            计算参数[79] = GasProp.HeatCapacityRatio;
             计算参数[80] = GasProp.dKappa;
-            计算参数[81] = GasProp.dSOS;
+            计算参数[81] = GasProp.SpeedOfSoundValue;
             计算参数[82] = GasProp.dCstar;
-            计算参数[83] = GasProp.dHhvMol;
-            计算参数[84] = GasProp.dLhvMol;
-            计算参数[85] = GasProp.dHhvv;
-            计算参数[86] = GasProp.dLhvv;
-            计算参数[87] = GasProp.dHhvm;
-            计算参数[88] = GasProp.dLhvm;
+            计算参数[83] = GasProp.MolarHigherHeatingValue;
+            计算参数[84] = GasProp.MolarLowerHeatingValue;
+            计算参数[85] = GasProp.VolumetricHigherHeatingValue;
+            计算参数[86] = GasProp.VolumetricLowerHeatingValue;
+            计算参数[87] = GasProp.MassHigherHeatingValue;
+            计算参数[88] = GasProp.MassLowerHeatingValue;
 
-            计算参数[89] = GasProp.dZb11062;
-            计算参数[90] = GasProp.dRhob11062;
-            计算参数[91] = GasProp.dRhof11062;
+            计算参数[89] = GasProp.BaseCompressibility11062;
+            计算参数[90] = GasProp.BaseDensity11062;
+            计算参数[91] = GasProp.FlowingDensity11062;
             计算参数[92] = GasProp.dRD_Ideal11062;
             计算参数[93] = GasProp.dRD_Real11062;
             计算参数[94] = GasProp.dWobbeIndex;
-            计算参数[95] = GasProp.Pc;
-            计算参数[96] = GasProp.TC;
-            计算参数[97] = GasProp.Bzsx;
-            计算参数[98] = GasProp.Bzxx;
+            计算参数[95] = GasProp.CriticalPressure;
+            计算参数[96] = GasProp.CriticalTemperature;
+            计算参数[97] = GasProp.BzsxCoefficient;
+            计算参数[98] = GasProp.BzxxCoefficient;
             计算参数[99] = GasProp.TotalC;
-            计算参数[100] = GasProp.C2;
-            计算参数[101] = GasProp.C2j;
-            计算参数[102] = GasProp.C3j;
-            计算参数[103] = GasProp.C4j;
-            计算参数[104] = GasProp.C5j;
-            计算参数[105] = GasProp.C6j;
-            计算参数[106] = GasProp.C3C4;
+            计算参数[100] = GasProp.C2Fraction;
+            计算参数[101] = GasProp.C2jFraction;
+            计算参数[102] = GasProp.C3jFraction;
+            计算参数[103] = GasProp.C4jFraction;
+            计算参数[104] = GasProp.C5jFraction;
+            计算参数[105] = GasProp.C6jFraction;
+            计算参数[106] = GasProp.C3C4Fraction;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");

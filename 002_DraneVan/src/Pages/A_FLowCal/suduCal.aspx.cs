@@ -41,19 +41,19 @@ namespace DraneVan.Pages.A_FLowCal
             // par-计算参数
 
             FlowCal _FlowCal = new FlowCal();
-            NG_Cal.FlowParStruct _FlowPar = new NG_Cal.FlowParStruct();
-            NG_Cal.GasPropsSTRUCT GasProp = new NG_Cal.GasPropsSTRUCT();
+            GasCalculator.FlowParStruct _FlowPar = new GasCalculator.FlowParStruct();
+            GasCalculator.GasPropsSTRUCT GasProp = new GasCalculator.GasPropsSTRUCT();
             GasProp.adMixture = 组分;
             UnitConvert UC = new UnitConvert();
             _FlowPar.dMeterType = (int)计算参数[0];
             _FlowPar.dCoreType = (int)计算参数[1];
             _FlowPar.dFlowCalbz = (int)计算参数[2];
-            _FlowPar.dZcalbz = (int)计算参数[3];
-            _FlowPar.dCbtj = (int)计算参数[4];
-            _FlowPar.dPb_M = 计算参数[5];
-            _FlowPar.dTb_M = 计算参数[6];
-            _FlowPar.dPb_E = 计算参数[7];
-            _FlowPar.dTb_E = 计算参数[8];
+            _FlowPar.CompressibilityType = (int)计算参数[3];
+            _FlowPar.ReferenceCondition = (int)计算参数[4];
+            _FlowPar.MeasuredBasePressure = 计算参数[5];
+            _FlowPar.MeasuredBaseTemperature = 计算参数[6];
+            _FlowPar.ExpectedBasePressure = 计算参数[7];
+            _FlowPar.ExpectedBaseTemperature = 计算参数[8];
             _FlowPar.dPatmUnit = (int)计算参数[10];
             _FlowPar.dPatm = UC.Converter("yl", 计算参数[9], _FlowPar.dPatmUnit, 0, 4);
             _FlowPar.dNG_Compents = GasProp.adMixture;
@@ -73,10 +73,10 @@ namespace DraneVan.Pages.A_FLowCal
             _FlowPar.dOrificeRk = 计算参数[25];
             _FlowPar.dOrificeRkLenUint = (int)计算参数[26];
             _FlowPar.dPfUnit = (int)计算参数[28];
-            _FlowPar.dPf = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
+            _FlowPar.FlowPressure = UC.Converter("yl", 计算参数[27], _FlowPar.dPfUnit, 0, 4);
             _FlowPar.dPfType = (int)计算参数[29];
             _FlowPar.dTfUnit = (int)计算参数[31];
-            _FlowPar.dTf = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
+            _FlowPar.FlowTemperature = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
             _FlowPar.dMeterFactor = (int)计算参数[37];//脉冲因子
             _FlowPar.dPulseNum = 计算参数[32];
             _FlowPar.dVFlowUnit = (int)计算参数[34];
@@ -85,40 +85,40 @@ namespace DraneVan.Pages.A_FLowCal
 
             if (_FlowPar.dPfType == 0)
             {
-                _FlowPar.dPf = _FlowPar.dPf + _FlowPar.dPatm;
+                _FlowPar.FlowPressure = _FlowPar.FlowPressure + _FlowPar.dPatm;
             }
 
-            GasProp.dCbtj = _FlowPar.dCbtj;
-            GasProp.dPf = _FlowPar.dPf;
-            GasProp.dTf = _FlowPar.dTf;
-            switch (GasProp.dCbtj)//参比状态
+            GasProp.ReferenceConditionCode = _FlowPar.ReferenceCondition;
+            GasProp.FlowingPressure = _FlowPar.FlowPressure;
+            GasProp.FlowingTemperature = _FlowPar.FlowTemperature;
+            switch (GasProp.ReferenceConditionCode)//参比状态
             {
                 case 2:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 273.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 273.15;
                     break;
                 case 1:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 288.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 288.15;
                     break;
                 case 0:
-                    GasProp.dPb = 101325;
-                    GasProp.dTb = 293.15;
+                    GasProp.BasePressure = 101325;
+                    GasProp.BaseTemperature = 293.15;
                     break;
 
             }
 
-            NG_Cal _NG_Cal = new NG_Cal();
+            GasCalculator _NG_Cal = new GasCalculator();
             _NG_Cal.Crit(ref GasProp, 0);//计算
 
             _FlowCal.SdFlowCal(ref GasProp, ref _FlowPar);
 
-            计算参数[56] = _FlowPar.dVFlowb * 86400;//标况自然天
+            计算参数[56] = _FlowPar.BaseVolumeFlow * 86400;//标况自然天
             计算参数[57] = _FlowPar.dVFlowf * 3600;//工况小时
             计算参数[58] = _FlowPar.dMFlowb;
             计算参数[59] = _FlowPar.dEFlowb;
-            计算参数[64] = GasProp.dZb;
-            计算参数[65] = GasProp.dZf;
+            计算参数[64] = GasProp.BaseCompressibility;
+            计算参数[65] = GasProp.FlowingCompressibility;
 
             StringBuilder sb = new StringBuilder();
             sb.Append("[");

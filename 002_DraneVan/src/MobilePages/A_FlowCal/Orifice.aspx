@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="DraneVan.MobilePages.A_FlowCal.Orifice" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="DraneVan.MobilePages.B_ParCal.Z_TableCal" %>

@@ -1,0 +1,1 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="DraneVan.Pages.D_CNG.zxc_cal" %>
