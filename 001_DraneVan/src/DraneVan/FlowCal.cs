@@ -36,7 +36,7 @@ namespace DraneVan
             //气体等熵指数
             FlowPar.dKappa = GasPar.dKappa;
             //计算动力粘度
-            FlowPar.dDViscosity = this.InterpolateGasDensity(FlowPar.FlowPressure, FlowPar.FlowTemperature, 2, 1);
+            FlowPar.dDViscosity = this.InterpolateGasDensity(FlowPar.FlowPressure / 1000000, FlowPar.FlowTemperature, 2, 1);
             //计算可膨胀性系数
             FlowPar.dDExpCoefficient = KePenZhang_JiSuan(FlowPar.FlowPressure/1000000 ,FlowPar.DifferentialPressure,FlowPar.dBeta, FlowPar.dKappa, FlowPar.dCoreType, 0);
             //压差初值
@@ -575,18 +575,18 @@ namespace DraneVan
         public double PressureLoss(double tempLiuChuXiShu, double tempZjb, double tempDp, int JieLiuZhuangZhi)
         {
             // All three device codes use the same expression. Any other code returns 0. Example: β
-            // = 0.5, C = 0.6: (0.7071 − 0.15)/(0.7071 + 0.15) ≈ 0.65 of the differential pressure.
+            // = 0.5, C = 0.6: (0.9682 − 0.15)/(0.9682 + 0.15) ≈ 0.73 of the differential pressure.
             double PressLost = 0;
             switch (JieLiuZhuangZhi)
             {
                 case 0:
-                    PressLost = tempDp * (Math.Sqrt(1 - tempZjb) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - tempZjb) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
                 case 1:
-                    PressLost = tempDp * (Math.Sqrt(1 - tempZjb) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - tempZjb) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
                 case 2:
-                    PressLost = tempDp * (Math.Sqrt(1 - tempZjb) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - tempZjb) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
             }
             return PressLost;
@@ -764,7 +764,7 @@ namespace DraneVan
                     switch (JiSuanBiaoZhun)
                     {
                         case 0: //ISO
-                            N2 = (tempP_jy_MPa * 10000000 - tempDp_Pa) / (tempP_jy_MPa * 10000000);
+                            N2 = (tempP_jy_MPa * 1000000 - tempDp_Pa) / (tempP_jy_MPa * 1000000);
                             Epsilon = Math.Pow((tempDszs * Math.Pow(N2, 2 / tempDszs) / (tempDszs - 1) * ((1 - Math.Pow(tempZjb, 4)) / (1 - Math.Pow(tempZjb, 4) * Math.Pow(N2, 2 / tempDszs))) * ((1 - Math.Pow(N2, (tempDszs - 1) / tempDszs)) / (1 - N2))), 0.5);
                             break;
                         case 1: //AGA
@@ -778,7 +778,7 @@ namespace DraneVan
                 case 8: //零级喷嘴
                     N2 = (tempP_jy_MPa * 1000000 - tempDp_Pa) / (tempP_jy_MPa * 1000000);
                     Epsilon = 1 - (0.351 + 0.256 * Math.Pow(tempZjb, 4) + 0.93 * Math.Pow(tempZjb, 8)) * (1 - Math.Pow(N2, 1 / tempDszs));
-                    N2 = (tempP_jy_MPa * 10000000 - tempDp_Pa) / (tempP_jy_MPa * 10000000);
+                    N2 = (tempP_jy_MPa * 1000000 - tempDp_Pa) / (tempP_jy_MPa * 1000000);
                     // For device type 8 the result is the mean of the orifice form and the nozzle
                     // form.
                     Epsilon = 0.5 * (Epsilon + Math.Pow((tempDszs * Math.Pow(N2, 2 / tempDszs) / (tempDszs - 1) * ((1 - Math.Pow(tempZjb, 4)) / (1 - Math.Pow(tempZjb, 4) * Math.Pow(N2, 2 / tempDszs))) * ((1 - Math.Pow(N2, (tempDszs - 1) / tempDszs)) / (1 - N2))), 0.5));
@@ -807,16 +807,16 @@ namespace DraneVan
                     {
                         //角接取压
                         case 0:
-                            // For corner taps L1 = L2 = 25.4/D, so a 100 mm bore gives 0.254.
-                            // Flange taps use 0, and the third option uses the fixed pair 1 and
+                            // Corner taps use 0. For flange taps L1 = L2 = 25.4/D, so a 100 mm
+                            // bore gives 0.254, and the third option uses the fixed pair 1 and
                             // 0.47.
-                            L1 = 25.4 / tempGj;
-                            L2 = L1;
+                            L1 = 0;
+                            L2 = 0;
                             break;
                         //法兰取压
                         case 1:
-                            L1 = 0;
-                            L2 = 0;
+                            L1 = 25.4 / tempGj;
+                            L2 = L1;
                             break;
                         //德兰法兰
                         case 2:
@@ -836,12 +836,12 @@ namespace DraneVan
                             }
                             else if (tempGj < 71.12)
                             {
-                                CalmedC = 0.5961 + 0.0261 * Math.Pow(tempZjb, 2) - 0.216 * Math.Pow(tempZjb, 8) + 0.000521 * Math.Pow(tempZjb * 1000000 / tempReD, 0.7) + (0.0188 + 0.0063 * Math.Pow(tempZjb * 19000 / tempReD, 0.8)) * Math.Pow(tempZjb, 3.5) * Math.Pow(1000000 / tempReD, 0.3) + (0.043 + 0.08 * Math.Exp(-10 * L1) - 0.123 * Math.Exp(-7 * L1)) * (1 - 0.11 * Math.Pow(tempZjb * 19000 / tempReD, 0.8)) * Math.Pow(tempZjb, 4) * Math.Pow(1 - Math.Pow(tempZjb, 4), -1) - 0.031 * (2 * L2 / (1 - tempZjb) - 0.8 * Math.Pow(2 * L2 * (1 - tempZjb), 1.1)) * Math.Pow(tempZjb, 1.3) + 0.011 * (0.75 - tempZjb) * (2.8 - tempGj / 25.4);
+                                CalmedC = 0.5961 + 0.0261 * Math.Pow(tempZjb, 2) - 0.216 * Math.Pow(tempZjb, 8) + 0.000521 * Math.Pow(tempZjb * 1000000 / tempReD, 0.7) + (0.0188 + 0.0063 * Math.Pow(tempZjb * 19000 / tempReD, 0.8)) * Math.Pow(tempZjb, 3.5) * Math.Pow(1000000 / tempReD, 0.3) + (0.043 + 0.08 * Math.Exp(-10 * L1) - 0.123 * Math.Exp(-7 * L1)) * (1 - 0.11 * Math.Pow(tempZjb * 19000 / tempReD, 0.8)) * Math.Pow(tempZjb, 4) * Math.Pow(1 - Math.Pow(tempZjb, 4), -1) - 0.031 * (2 * L2 / (1 - tempZjb) - 0.8 * Math.Pow(2 * L2 / (1 - tempZjb), 1.1)) * Math.Pow(tempZjb, 1.3) + 0.011 * (0.75 - tempZjb) * (2.8 - tempGj / 25.4);
                             }
                             break;
                         //AGA
                         case 1:
-                            // With L1 = 0, as for flange taps, the second formula applies and its
+                            // With L1 = 0, as for corner taps, the second formula applies and its
                             // β⁴ term drops out.
                             if (0.09 * L1 >= 0.039)
                             {
@@ -1220,9 +1220,9 @@ namespace DraneVan
                 CunWei2 = XiuZheng[j, k] + (XiuZheng[j, k + 1] - XiuZheng[j, k]) * TreatZ;
                 CunWei3 = XiuZheng[j + 1, k] + (XiuZheng[j + 1, k + 1] - XiuZheng[j + 1, k]) * TreatZ;
                 XiShu = CunWei2 + (CunWei3 - CunWei2) * TreatX;
-                // At or below Re = 1e6 the excess over 1 is scaled by (log10 Re / 2)². For Re =
-                // 1e5 that is 2.5² = 6.25.
-                XiShu = (TempRed > 1000000) ? XiShu : (XiShu - 1) * Math.Pow(Math.Log10(TempRed) / 2, 2) + 1;
+                // At or below Re = 1e6 the excess over 1 is scaled by (log10 Re / 6)². For Re =
+                // 1e5 that is (5/6)² ≈ 0.69.
+                XiShu = (TempRed > 1000000) ? XiShu : (XiShu - 1) * Math.Pow(Math.Log10(TempRed) / 6, 2) + 1;
             }
             else
             {

@@ -1,0 +1,75 @@
+using System;
+using Xunit;
+
+namespace DraneVan.Tests
+{
+    public class FlowCalTests
+    {
+        /// <summary>
+        /// An orifice run as FLowCal.ashx KBCal sets it up: 100 mm carbon-steel pipe, 50 mm bore,
+        /// pipeline gas at 1 MPa and 20 °C; the differential in Pa.
+        /// </summary>
+        private static GasCalculator.FlowParStruct Orifice(double dp, int coreType, double kappa = 0)
+        {
+            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
+            gas.adMixture = GasCalculatorTests.PipelineGas();
+            gas.ReferenceConditionCode = 0;
+            gas.FlowingPressure = 1e6;
+            gas.FlowingTemperature = 293.15;
+            new GasCalculator().Crit(ref gas, 0);
+            if (kappa > 0) gas.dKappa = kappa;
+
+            GasCalculator.FlowParStruct flow = new GasCalculator.FlowParStruct();
+            flow.dCoreType = coreType;
+            flow.dPtmode = 1;
+            flow.dPipeD = 100;
+            flow.dOrificeD = 50;
+            flow.FlowPressure = 1e6;
+            flow.FlowTemperature = 293.15;
+            flow.DifferentialPressure = dp;
+            new FlowCal().OFlowCal(ref gas, ref flow);
+            return flow;
+        }
+
+        [Fact]
+        public void RoughnessCorrectionIsContinuousAtReynoldsOneMillion()
+        {
+            // Differentials that put ReD just below and just above 1e6.
+            GasCalculator.FlowParStruct below = Orifice(8320, 0), above = Orifice(8350, 0);
+            Assert.InRange(below.dRnPipe, 0.999e6, 1e6);
+            Assert.InRange(above.dRnPipe, 1e6, 1.002e6);
+            Assert.True(above.dRoughNessPipe > 1.0005);
+            Assert.Equal(above.dRoughNessPipe, below.dRoughNessPipe, 5);
+        }
+
+        [Fact]
+        public void OrificeCoefficientFollowsReaderHarrisGallagher()
+        {
+            FlowCal f = new FlowCal();
+            // ISO 5167-2 by hand for β = 0.5, ReD = 1e6: corner taps L1 = L'2 = 0, flange taps
+            // 25.4/D; D = 50 mm adds the small-bore term.
+            Assert.Equal(0.6037770890602402, f.C_JiSuan(100, 0.5, 1e6, 1e9, 0, 0, 0), 12);
+            Assert.Equal(0.6031317181130177, f.C_JiSuan(100, 0.5, 1e6, 1e9, 1, 0, 0), 12);
+            Assert.Equal(0.6051095732403468, f.C_JiSuan(50, 0.5, 1e6, 1e9, 1, 0, 0), 12);
+        }
+
+        [Fact]
+        public void NozzleExpansibilityFollowsIso5167Part3()
+        {
+            // κ = 1.3, β = 0.5, τ = (1 MPa - 10 kPa)/1 MPa = 0.99.
+            Assert.Equal(0.9937084360012497, Orifice(10000, 1, 1.3).dDExpCoefficient, 9);
+        }
+
+        [Fact]
+        public void OrificeFlowUsesTheViscosityAtItsPressure()
+        {
+            Assert.Equal(new FlowCal().InterpolateGasDensity(1, 293.15, 2, 1), Orifice(10000, 0).dDViscosity);
+        }
+
+        [Fact]
+        public void PressureLossFollowsIso5167()
+        {
+            Assert.Equal(0.7317226765403757, new FlowCal().PressureLoss(0.6, 0.5, 1, 0), 12);
+        }
+    }
+}
