@@ -96,6 +96,121 @@ public class Gb11062Compressibility
         ptAGA10.C5jFraction = x[12] + x[13];
         ptAGA10.C6jFraction = x[14] + x[15] + x[16] + x[17] + x[18];
         ptAGA10.C3C4Fraction = x[4] + x[10] + x[11];
+
+        // ISO 12213-3 takes the superior calorific value (combustion 25 °C) and the relative
+        // density at its own metering state, 0 °C and 101.325 kPa.
+        double hs25 = 0, sumB0 = 0;
+        for (int i = 0; i < x.Length; i++)
+        {
+            hs25 += x[i] * Hs[i, 3];
+            sumB0 += x[i] * SqrtB[i, 0];
+        }
+        double Z0 = 1 - sumB0 * sumB0;
+        double Hv = hs25 * 101325 / (RGAS * 273.15 * Z0) / 1000;
+        double d = mw / MW_AIR * ZAir[0] / Z0;
+        ptAGA10.BzsxCoefficient = Sgerg(x, Hv, d, true, ptAGA10.FlowingPressure / 1e5, ptAGA10.FlowingTemperature);
+        ptAGA10.BzxxCoefficient = Sgerg(x, Hv, d, false, ptAGA10.FlowingPressure / 1e5, ptAGA10.FlowingTemperature);
+    }
+
+    // SGERG-88 virial coefficients, each a0 + a1·T + a2·T² (T in K; B in dm3/mol, C in dm6/mol2).
+    // Components: 1 equivalent hydrocarbon, 2 N2, 3 CO2, 5 H2, 7 CO.
+    private static readonly double[,] B11H = { { -0.425468, 0.286500e-2, -0.462073e-5 }, { 0.877118e-3, -0.556281e-5, 0.881510e-8 }, { -0.824747e-6, 0.431436e-8, -0.608319e-11 } };
+    private static readonly double[,] C111H = { { -0.302488, 0.195861e-2, -0.316302e-5 }, { 0.646422e-3, -0.422876e-5, 0.688157e-8 }, { -0.332805e-6, 0.223160e-8, -0.367713e-11 } };
+    private static readonly double[] B22 = { -0.144600, 0.740910e-3, -0.911950e-6 }, B23 = { -0.339693, 0.161176e-2, -0.204429e-5 }, B33 = { -0.868340, 0.403760e-2, -0.516570e-5 };
+    private static readonly double[] B15 = { -0.521280e-1, 0.271570e-3, -0.25e-6 }, B17 = { -0.687290e-1, -0.239381e-5, 0.518195e-6 };
+    private static readonly double[] B55 = { -0.110596e-2, 0.813385e-4, -0.987220e-7 }, B77 = { -0.130820, 0.602540e-3, -0.644300e-6 };
+    private static readonly double[] C222 = { 0.784980e-2, -0.398950e-4, 0.611870e-7 }, C223 = { 0.552066e-2, -0.168609e-4, 0.157169e-7 }, C233 = { 0.358783e-2, 0.806674e-5, -0.325798e-7 };
+    private static readonly double[] C333 = { 0.205130e-2, 0.348880e-4, -0.837030e-7 }, C555 = { 0.104711e-2, -0.364887e-5, 0.467095e-8 }, C117 = { 0.736748e-2, -0.276578e-4, 0.343051e-7 };
+
+    /// <summary>
+    /// ISO 12213-3 压缩因子 at p (bar) and T (K). Set one (bySet1) characterizes the gas by its
+    /// superior calorific value Hv (MJ/m3), relative density d, CO2 and H2; set two by d, N2, CO2
+    /// and H2. Either gives the equivalent hydrocarbon's molar heating value H (MJ/kmol) and the
+    /// five-component mixture that the virial equation Z = 1 + B/V + C/V² then uses.
+    /// </summary>
+    private static double Sgerg(double[] x, double Hv, double d, bool bySet1, double p, double T)
+    {
+        const double MN2 = 28.0135, MCO2 = 44.010, MH2 = 2.0159, MCO = 28.010, M0 = -2.709328, M1 = 0.021062199;
+        double x3 = x[2], x5 = x[7], x7 = 0.0964 * x[7], x2 = x[1], x1 = 0, H = 0;
+        double rho = d * 1.292923;                              //0 °C、101.325 kPa 下的密度 kg/m3
+        double others = x3 * MCO2 + x5 * MH2 + x7 * MCO;
+        double B = -0.065;
+        for (int it = 0; it < 50; it++)
+        {
+            double n = 1 / (22.414097 + B);                     //kmol/m3
+            if (bySet1)
+            {
+                // x1·H is fixed by the calorific value; the density then fixes H.
+                double x1H = Hv / n - x5 * 285.83 - x7 * 282.98;
+                H = x1H * (M0 - MN2) / (rho / n - x1H * M1 - (1 - x3 - x5 - x7) * MN2 - others);
+                x1 = x1H / H;
+                x2 = 1 - x1 - x3 - x5 - x7;
+            }
+            else
+            {
+                x1 = 1 - x2 - x3 - x5 - x7;
+                H = ((rho / n - x2 * MN2 - others) / x1 - M0) / M1;
+            }
+            double Bnew = SgergB(273.15, H, x1, x2, x3, x5, x7);
+            if (Math.Abs(Bnew - B) < 1e-12)
+            {
+                break;
+            }
+            B = Bnew;
+        }
+
+        B = SgergB(T, H, x1, x2, x3, x5, x7);
+        double c111 = Poly(C111H, T, H), c222 = Poly(C222, T), c333 = Poly(C333, T), y12 = 0.92 + 0.0013 * (T - 270);
+        double C = x1 * x1 * x1 * c111
+            + 3 * x1 * x1 * x2 * Math.Pow(c111 * c111 * c222, 1.0 / 3) * y12
+            + 3 * x1 * x1 * x3 * Math.Pow(c111 * c111 * c333, 1.0 / 3) * 0.92
+            + 3 * x1 * x1 * x5 * Math.Pow(c111 * c111 * Poly(C555, T), 1.0 / 3) * 1.2
+            + 3 * x1 * x2 * x2 * Math.Pow(c111 * c222 * c222, 1.0 / 3) * y12
+            + 6 * x1 * x2 * x3 * Math.Pow(c111 * c222 * c333, 1.0 / 3) * 1.10
+            + 3 * x1 * x3 * x3 * Math.Pow(c111 * c333 * c333, 1.0 / 3) * 0.92
+            + x2 * x2 * x2 * c222 + 3 * x2 * x2 * x3 * Poly(C223, T) + 3 * x2 * x3 * x3 * Poly(C233, T)
+            + x3 * x3 * x3 * c333 + x5 * x5 * x5 * Poly(C555, T) + 3 * x1 * x1 * x7 * Poly(C117, T);
+
+        // Molar volume V (dm3/mol) from V = RT/p·(1 + B/V + C/V²), by successive substitution.
+        double RT = 0.0831451 * T / p, V = RT + B;
+        for (int it = 0; it < 100; it++)
+        {
+            double Vnew = RT * (1 + B / V + C / (V * V));
+            if (Math.Abs(Vnew - V) < 1e-12 * V)
+            {
+                V = Vnew;
+                break;
+            }
+            V = Vnew;
+        }
+        return 1 + B / V + C / (V * V);
+    }
+
+    // Second virial coefficient of the five-component mixture.
+    private static double SgergB(double T, double H, double x1, double x2, double x3, double x5, double x7)
+    {
+        double b11 = Poly(B11H, T, H), b22 = Poly(B22, T), b33 = Poly(B33, T);
+        double b12 = (0.72 + 1.875e-5 * (320 - T) * (320 - T)) * (b11 + b22) / 2;
+        double b13 = -0.865 * Math.Sqrt(b11 * b33);
+        return x1 * x1 * b11 + 2 * x1 * x2 * b12 + 2 * x1 * x3 * b13 + 2 * x1 * x5 * Poly(B15, T) + 2 * x1 * x7 * Poly(B17, T)
+            + x2 * x2 * b22 + 2 * x2 * x3 * Poly(B23, T) + 2 * x2 * x5 * 0.012
+            + x3 * x3 * b33 + x5 * x5 * Poly(B55, T) + x7 * x7 * Poly(B77, T);
+    }
+
+    private static double Poly(double[] a, double T)
+    {
+        return a[0] + a[1] * T + a[2] * T * T;
+    }
+
+    // The hydrocarbon terms: a quadratic in T for each power of H.
+    private static double Poly(double[,] a, double T, double H)
+    {
+        double sum = 0;
+        for (int k = 2; k >= 0; k--)
+        {
+            sum = sum * H + a[k, 0] + a[k, 1] * T + a[k, 2] * T * T;
+        }
+        return sum;
     }
 
     /// <summary>

@@ -103,5 +103,21 @@ namespace DraneVan.Tests
             Assert.Equal(101325, gas.BasePressure);
             Assert.Equal(baseTemperature, gas.BaseTemperature);
         }
+
+        [Fact]
+        public void Iso12213Part3AgreesWithTheDetailMethodForPipelineGas()
+        {
+            GasCalculator cal = new GasCalculator();
+            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
+            gas.adMixture = PipelineGas();
+            gas.ReferenceConditionCode = 0;
+            gas.FlowingPressure = 6e6;
+            gas.FlowingTemperature = 283.15;
+
+            double z = cal.Zcal(ref gas, 0);
+
+            Assert.InRange(gas.BzsxCoefficient / z, 0.997, 1.003);
+            Assert.InRange(gas.BzxxCoefficient / z, 0.997, 1.003);
+        }
     }
 }
