@@ -11,11 +11,7 @@ namespace DraneVan.Tests
         /// </summary>
         private static GasCalculator.FlowParStruct Orifice(double dp, int coreType, double kappa = 0)
         {
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = GasCalculatorTests.PipelineGas();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = 1e6;
-            gas.FlowingTemperature = 293.15;
+            GasCalculator.GasPropsSTRUCT gas = GasCalculatorTests.Gas(GasCalculatorTests.PipelineGas(), 0, 1e6, 293.15);
             new GasCalculator().Crit(ref gas, 0);
             if (kappa > 0) gas.dKappa = kappa;
 

@@ -11,15 +11,22 @@ namespace DraneVan.Tests
             return new double[] { 0.77824, 0.02, 0.06, 0.08, 0.03, 0.0001, 0.0025, 0.004, 0.002, 0.005, 0.0015, 0.003, 0.0005, 0.00165, 0.00215, 0.00088, 0.00024, 0.00015, 0.00009, 0.007, 0.001 };
         }
 
+        // A struct as the site's handlers fill it: composition, reference code, flowing state (Pa, K).
+        internal static GasCalculator.GasPropsSTRUCT Gas(double[] x, int code, double pressure, double temperature)
+        {
+            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
+            gas.adMixture = x;
+            gas.ReferenceConditionCode = code;
+            gas.FlowingPressure = pressure;
+            gas.FlowingTemperature = temperature;
+            return gas;
+        }
+
         [Fact]
         public void ZcalMatchesTheAga8DetailReferenceState()
         {
             GasCalculator cal = new GasCalculator();
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = ReferenceGas();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = 50e6;
-            gas.FlowingTemperature = 400;
+            GasCalculator.GasPropsSTRUCT gas = Gas(ReferenceGas(), 0, 50e6, 400);
 
             double z = cal.Zcal(ref gas, 0);
 
@@ -41,11 +48,7 @@ namespace DraneVan.Tests
         public void CritAgreesWithTheRealGasEstimateAndKeepsTheUpstreamState()
         {
             GasCalculator cal = new GasCalculator();
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = PipelineGas();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = 1e6;
-            gas.FlowingTemperature = 300;
+            GasCalculator.GasPropsSTRUCT gas = Gas(PipelineGas(), 0, 1e6, 300);
 
             double cstar = cal.Crit(ref gas, 0);
 
@@ -60,20 +63,13 @@ namespace DraneVan.Tests
         public void Gb11062GivesTheIsoCalorificValueAndCompositionSums()
         {
             GasCalculator cal = new GasCalculator();
-            GasCalculator.GasPropsSTRUCT methane = new GasCalculator.GasPropsSTRUCT();
-            methane.adMixture = new double[21];
-            methane.adMixture[0] = 1;
-            methane.ReferenceConditionCode = 0;
-            methane.FlowingPressure = 101325;
-            methane.FlowingTemperature = 293.15;
+            double[] x = new double[21];
+            x[0] = 1;
+            GasCalculator.GasPropsSTRUCT methane = Gas(x, 0, 101325, 293.15);
             cal.Zcal(ref methane, 0);
             Assert.Equal(891.1, methane.MolarHigherHeatingValue, 1);
 
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = ReferenceGas();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = 1e6;
-            gas.FlowingTemperature = 300;
+            GasCalculator.GasPropsSTRUCT gas = Gas(ReferenceGas(), 0, 1e6, 300);
             cal.Zcal(ref gas, 0);
             Assert.Equal(1.0, gas.C2Fraction, 9);
             Assert.Equal(1.0 - 0.0001, gas.TotalC, 9);
@@ -92,11 +88,7 @@ namespace DraneVan.Tests
         public void ReferenceConditionCodesSetTheirBaseStates(int code, double baseTemperature)
         {
             GasCalculator cal = new GasCalculator();
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = PipelineGas();
-            gas.ReferenceConditionCode = code;
-            gas.FlowingPressure = 1e6;
-            gas.FlowingTemperature = 300;
+            GasCalculator.GasPropsSTRUCT gas = Gas(PipelineGas(), code, 1e6, 300);
 
             cal.Zcal(ref gas, 0);
 
@@ -108,11 +100,7 @@ namespace DraneVan.Tests
         public void Iso12213Part3AgreesWithTheDetailMethodForPipelineGas()
         {
             GasCalculator cal = new GasCalculator();
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = PipelineGas();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = 6e6;
-            gas.FlowingTemperature = 283.15;
+            GasCalculator.GasPropsSTRUCT gas = Gas(PipelineGas(), 0, 6e6, 283.15);
 
             double z = cal.Zcal(ref gas, 0);
 

@@ -32,11 +32,8 @@ namespace DraneVan.Tests.Site
 
         private static GasCalculator.GasPropsSTRUCT Gas(double pressure, double temperature)
         {
-            GasCalculator.GasPropsSTRUCT gas = new GasCalculator.GasPropsSTRUCT();
-            gas.adMixture = Composition.Split('_').Select(v => double.Parse(v, CultureInfo.InvariantCulture) / 100).ToArray();
-            gas.ReferenceConditionCode = 0;
-            gas.FlowingPressure = pressure;
-            gas.FlowingTemperature = temperature;
+            double[] x = Composition.Split('_').Select(v => double.Parse(v, CultureInfo.InvariantCulture) / 100).ToArray();
+            GasCalculator.GasPropsSTRUCT gas = GasCalculatorTests.Gas(x, 0, pressure, temperature);
             new GasCalculator().Zcal(ref gas, 0);
             return gas;
         }
