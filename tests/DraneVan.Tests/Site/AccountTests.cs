@@ -73,7 +73,11 @@ namespace DraneVan.Tests.Site
         public void SmsCodeGoesThroughTheStandIn()
         {
             SiteClient site = new SiteClient();
-            Assert.Equal("", site.Post("frmLoginPC.aspx?action=YANZHENG", "phoneNo", "13800000000", "code", "123456"));
+            string phone = SiteClient.NewAccount()[3];
+            Assert.Equal("", site.Post("frmLoginPC.aspx?action=YANZHENG", "phoneNo", phone, "code", "123456"));
+            // The page writes the response's Data to the server's output, which start.sh logs.
+            string log = System.IO.File.ReadAllText("/tmp/dranevan/fastcgi.log");
+            Assert.Contains("\"Action\":\"SendSms\",\"PhoneNumbers\":\"" + phone + "\"", log);
         }
     }
 }
