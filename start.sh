@@ -37,7 +37,7 @@ if [ ! -f $RUN/fastcgi.pid ] || ! kill -0 "$(cat $RUN/fastcgi.pid)" 2>/dev/null;
 fi
 [ -f $RUN/nginx.pid ] && kill -0 "$(cat $RUN/nginx.pid)" 2>/dev/null || nginx -p $RUN/ -c $ROOT/deploy/nginx.conf
 
-for i in $(seq 1 60); do
+for i in $(seq 1 120); do
   curl -fs -o /dev/null http://127.0.0.1:8080/default.aspx && { echo "DraneVan: http://127.0.0.1:8080/"; exit 0; }
   sleep 1
 done
