@@ -31,7 +31,7 @@ namespace DraneVan.Tests
         public void RoughnessCorrectionIsContinuousAtReynoldsOneMillion()
         {
             // Differentials that put ReD just below and just above 1e6.
-            GasCalculator.FlowParStruct below = Orifice(8320, 0), above = Orifice(8350, 0);
+            GasCalculator.FlowParStruct below = Orifice(34020, 0), above = Orifice(34080, 0);
             Assert.InRange(below.dRnPipe, 0.999e6, 1e6);
             Assert.InRange(above.dRnPipe, 1e6, 1.002e6);
             Assert.True(above.dRoughNessPipe > 1.0005);
@@ -65,7 +65,8 @@ namespace DraneVan.Tests
         [Fact]
         public void PressureLossFollowsIso5167()
         {
-            Assert.Equal(0.7317226765403757, new FlowCal().PressureLoss(0.6, 0.5, 1, 0), 12);
+            // ISO 5167-2 equation 7: (√0.96 − 0.15)/(√0.96 + 0.15).
+            Assert.Equal(0.7344653129237533, new FlowCal().PressureLoss(0.6, 0.5, 1, 0), 12);
         }
     }
 }

@@ -44,7 +44,7 @@ namespace DraneVan
             // Starting value for the iteration: the pipe Reynolds number divided by the discharge
             // coefficient. Multiplying it by a C value from C_JiSuan gives a Reynolds number, and
             // the loop below relies on exactly that.
-            dPressDelt = 3.1795E-06 * (1530000 * GasPar.dRD_Real / (FlowPar.dDViscosity * FlowPar.dOrificeD)) * FlowPar.BetaRatioE * Math.Pow(FlowPar.dOrificeD, 2) * GasPar.SupercompressibilityFactor * FlowPar.GravityFactor * FlowPar.dDExpCoefficient * FlowPar.TemperatureFactor * Math.Sqrt(FlowPar.FlowPressure * FlowPar.DifferentialPressure / 1000000);
+            dPressDelt = 3.1795E-06 * (1530000 * GasPar.dRD_Real / (FlowPar.dDViscosity * FlowPar.dPipeD)) * FlowPar.BetaRatioE * Math.Pow(FlowPar.dOrificeD, 2) * GasPar.SupercompressibilityFactor * FlowPar.GravityFactor * FlowPar.dDExpCoefficient * FlowPar.TemperatureFactor * Math.Sqrt(FlowPar.FlowPressure * FlowPar.DifferentialPressure / 1000000);
             // A holds Reynolds-number estimates, B the matching discharge coefficients and C the
             // step differences. Only indices 0..2 are used.
             double[] A = new double[4];
@@ -65,7 +65,7 @@ namespace DraneVan
                     // This call can raise a modal MessageBox on every pass when the Reynolds
                     // number falls outside the device range. Even then it still returns a
                     // coefficient, so the iteration keeps going.
-                    B[i] = C_JiSuan(FlowPar.dOrificeD, FlowPar.dBeta, A[i - 1], dPressDelt,FlowPar.dPtmode, FlowPar.dCoreType, 0);
+                    B[i] = C_JiSuan(FlowPar.dPipeD, FlowPar.dBeta, A[i - 1], dPressDelt,FlowPar.dPtmode, FlowPar.dCoreType, 0);
                     A[i] = dPressDelt * B[i];
                     C[i] = A[i] - A[i - 1];
                 }
@@ -75,7 +75,7 @@ namespace DraneVan
                     // Base flow is recovered from the converged Reynolds number relation. It is
                     // written only when two successive estimates or steps are exactly equal. In
                     // every other case dBaseFlow keeps its earlier value.
-                    dBaseFlow = dPressDelt * FlowPar.dDViscosity * FlowPar.dOrificeD * B[2] / (1530000 * GasPar.dRD_Real);
+                    dBaseFlow = dPressDelt * FlowPar.dDViscosity * FlowPar.dPipeD * B[2] / (1530000 * GasPar.dRD_Real);
                     // The last Reynolds estimate is kept because the roughness correction needs it
                     // further down.
                     FlowPar.dRnPipe=A[2];
@@ -122,7 +122,7 @@ namespace DraneVan
             //质量流量
             FlowPar.dMFlowb = FlowPar.BaseVolumeFlow * GasPar.BaseDensity;
             //热量计算
-            FlowPar.dEFlowb = FlowPar.BaseVolumeFlow * GasPar.MassHigherHeatingValue;
+            FlowPar.dEFlowb = FlowPar.dMFlowb * GasPar.MassHigherHeatingValue;
 
             //计算流速
             FlowPar.dVelocityFlow = FlowPar.dVFlowf / (3.1415926 * Math.Pow(FlowPar.dPipeD / 2 / 1000, 2));
@@ -152,10 +152,10 @@ namespace DraneVan
             //质量流量
             FlowPar.dMFlowb = FlowPar.BaseVolumeFlow * GasPar.BaseDensity;
             //热量计算
-            FlowPar.dEFlowb = FlowPar.BaseVolumeFlow * GasPar.MassHigherHeatingValue;
+            FlowPar.dEFlowb = FlowPar.dMFlowb * GasPar.MassHigherHeatingValue;
             // The working volume here is pulses divided by the meter factor. It is converted to
-            // reference conditions through ReferenceConditionCode, and mass and energy follow from
-            // that base volume.
+            // reference conditions through ReferenceConditionCode; mass follows from that base
+            // volume, and energy from the mass.
             return FlowPar.BaseVolumeFlow;
         }
         /// <summary>
@@ -203,9 +203,9 @@ namespace DraneVan
                 flPar.dMFlowb = FlowTemp;
                 //基准体积流量
                 flPar.BaseVolumeFlow = flPar.dMFlowb / ptAGA10.BaseDensity;
-                // The energy flow multiplies the base volume by MassHigherHeatingValue, the same
+                // The energy flow multiplies the mass flow by MassHigherHeatingValue, the same
                 // way the other two methods do it.
-                flPar.dEFlowb = flPar.BaseVolumeFlow * ptAGA10.MassHigherHeatingValue;
+                flPar.dEFlowb = flPar.dMFlowb * ptAGA10.MassHigherHeatingValue;
 
                 //实际体积流量
                 flPar.dVFlowf = FlowConvert_BaseToWork(ref flPar, ref ptAGA10);
@@ -575,18 +575,18 @@ namespace DraneVan
         public double PressureLoss(double tempLiuChuXiShu, double tempZjb, double tempDp, int JieLiuZhuangZhi)
         {
             // All three device codes use the same expression. Any other code returns 0. Example: β
-            // = 0.5, C = 0.6: (0.9682 − 0.15)/(0.9682 + 0.15) ≈ 0.73 of the differential pressure.
+            // = 0.5, C = 0.6: (0.9798 − 0.15)/(0.9798 + 0.15) ≈ 0.7345 of the differential pressure.
             double PressLost = 0;
             switch (JieLiuZhuangZhi)
             {
                 case 0:
-                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
                 case 1:
-                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
                 case 2:
-                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4)) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
+                    PressLost = tempDp * (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) - tempLiuChuXiShu * Math.Pow(tempZjb, 2)) / (Math.Sqrt(1 - Math.Pow(tempZjb, 4) * (1 - Math.Pow(tempLiuChuXiShu, 2))) + tempLiuChuXiShu * Math.Pow(tempZjb, 2));
                     break;
             }
             return PressLost;
@@ -808,7 +808,7 @@ namespace DraneVan
                         //角接取压
                         case 0:
                             // Corner taps use 0. For flange taps L1 = L2 = 25.4/D, so a 100 mm
-                            // bore gives 0.254, and the third option uses the fixed pair 1 and
+                            // pipe gives 0.254, and the third option uses the fixed pair 1 and
                             // 0.47.
                             L1 = 0;
                             L2 = 0;
@@ -828,7 +828,7 @@ namespace DraneVan
                     {
                         //ISO推荐
                         case 0:
-                            // Bores below 71.12 mm add the small-pipe term 0.011(0.75 − β)(2.8 −
+                            // Pipes below 71.12 mm add the small-pipe term 0.011(0.75 − β)(2.8 −
                             // D/25.4). At D = 50 mm and β = 0.5 that term is about 0.0049.
                             if (tempGj >= 71.12)
                             {

@@ -880,7 +880,7 @@ namespace DraneVan.ASHX
             sFlowParStruct.dPfType = (int)Par[29];
             sFlowParStruct.dTfUnit = (int)Par[31];
             sFlowParStruct.FlowTemperature = uconvert.Converter("wd", Par[30], sFlowParStruct.dTfUnit, 1, 4);//温度，数据转换成1.4进行计算,单位:K
-            sFlowParStruct.dMeterFactor = (int)Par[37];//流量计系数类型
+            sFlowParStruct.dMeterFactor = Par[37];//流量计系数类型
             sFlowParStruct.dPulseNum = Par[32];//脉冲数
 
             sFlowParStruct.dVFlowUnit = (int)Par[34];

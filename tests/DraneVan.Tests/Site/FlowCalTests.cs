@@ -49,8 +49,12 @@ namespace DraneVan.Tests.Site
             double[] r = Numbers(Handler("KBCal", Par(100, 50, 10, 0)));
             // qm = C·E·ε·π/4·d²·√(2·Δp·ρ1), with the handler's own C, E, ε and ρ1.
             double qm = r[45] * r[46] * r[50] * Math.PI / 4 * 0.05 * 0.05 * Math.Sqrt(2 * 10000 * r[70]);
-            Assert.InRange(r[45], 0.60, 0.62);
             Assert.Equal(qm, r[58], 3);
+            // The pipe Reynolds number 4·qm/(π·μ·D), μ in mPa·s, and C by Reader-Harris/Gallagher at
+            // ReD 5.47e5 for β = 0.5, flange taps, D = 100 mm (0.6036) times the roughness factor.
+            Assert.InRange(r[51], 0.995 * 4 * r[58] / (Math.PI * r[49] * 1e-3 * 0.1), 1.005 * 4 * r[58] / (Math.PI * r[49] * 1e-3 * 0.1));
+            Assert.Equal(0.6036, r[45] / r[53], 4);
+            Assert.Equal(r[58] * r[87], r[59], 6);
             Assert.Equal(r[58] / r[69] * 86400, r[56], 0);
             Assert.Equal(Gas(1e6, 293.15).FlowingCompressibility, r[65], 9);
         }
@@ -67,11 +71,12 @@ namespace DraneVan.Tests.Site
         [Fact]
         public void PulseMeterConvertsPulsesToBaseVolume()
         {
-            string par = Par(100, 50, 5000, 10);
+            string par = Par(100, 50, 5000, 2.5);
             double[] r = Numbers(Handler("SDCal", par));
-            // 5000 pulses at 10 pulses/m3 is 500 m3 at 1 MPa and 20 °C.
-            Assert.Equal(500 * 3600, r[57], 6);
-            Assert.Equal(500 * 1e6 / 101325 * r[64] / r[65] * 86400, r[56], 0);
+            // 5000 pulses at 2.5 pulses/m3 is 2000 m3 at 1 MPa and 20 °C.
+            Assert.Equal(2000 * 3600, r[57], 6);
+            Assert.Equal(2000 * 1e6 / 101325 * r[64] / r[65] * 86400, r[56], 0);
+            Assert.Equal(r[58] * Gas(1e6, 293.15).MassHigherHeatingValue, r[59], 6);
             Assert.Equal(Handler("SDCal", par), new SiteClient().Get("Pages/A_FLowCal/suduCal.aspx?action=Cal&Par=" + Uri.EscapeDataString(par)));
         }
 
@@ -84,6 +89,7 @@ namespace DraneVan.Tests.Site
             // qm = A·Cd·C*·√(P0·ρ0·Z0) for a 10 mm throat; β = 0.1 needs no correction.
             Assert.InRange(r[82], 0.66, 0.70);
             Assert.Equal(Math.PI / 4 * 0.01 * 0.01 * 0.99 * r[82] * Math.Sqrt(1e6 * gas.FlowingDensity * gas.FlowingCompressibility), r[58], 4);
+            Assert.Equal(r[58] * gas.MassHigherHeatingValue, r[59], 6);
             Assert.Equal(r[58], Numbers(new SiteClient().Get("Pages/A_FLowCal/pzCal.aspx?action=Cal&Par=" + Uri.EscapeDataString(par)))[58]);
         }
 

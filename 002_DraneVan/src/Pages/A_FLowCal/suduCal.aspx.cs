@@ -77,7 +77,7 @@ namespace DraneVan.Pages.A_FLowCal
             _FlowPar.dPfType = (int)计算参数[29];
             _FlowPar.dTfUnit = (int)计算参数[31];
             _FlowPar.FlowTemperature = UC.Converter("wd", 计算参数[30], _FlowPar.dTfUnit, 1, 4);
-            _FlowPar.dMeterFactor = (int)计算参数[37];//脉冲因子
+            _FlowPar.dMeterFactor = 计算参数[37];//脉冲因子
             _FlowPar.dPulseNum = 计算参数[32];
             _FlowPar.dVFlowUnit = (int)计算参数[34];
             _FlowPar.dMFlowUnit = (int)计算参数[35];
