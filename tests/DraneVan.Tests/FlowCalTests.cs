@@ -1,4 +1,5 @@
 using System;
+using System.Threading.Tasks;
 using Xunit;
 
 namespace DraneVan.Tests
@@ -60,6 +61,32 @@ namespace DraneVan.Tests
         public void OrificeFlowUsesTheViscosityAtItsPressure()
         {
             Assert.Equal(new FlowCal().InterpolateGasDensity(1, 293.15, 2, 1), Orifice(10000, 0).dDViscosity);
+        }
+
+        [Fact]
+        public void OrificeIterationAndDensitySearchEnd()
+        {
+            // Pipes 100 and 200 mm, β 0.5 and 0.6, 1 and 4 MPa, corner, flange and D-D/2 taps, Δp 2
+            // to 60 kPa in steps of 62.5 Pa; then Zcal at −300 °C. A loop that never ends fails the wait.
+            Task sweep = Task.Run(() =>
+            {
+                foreach (double pressure in new[] { 1e6, 4e6 })
+                {
+                    GasCalculator.GasPropsSTRUCT gas = GasCalculatorTests.Gas(GasCalculatorTests.PipelineGas(), 0, pressure, 293.15);
+                    new GasCalculator().Crit(ref gas, 0);
+                    foreach (double pipe in new[] { 100.0, 200.0 })
+                        foreach (double beta in new[] { 0.5, 0.6 })
+                            for (int taps = 0; taps < 3; taps++)
+                                for (double dp = 2000; dp <= 60000; dp += 62.5)
+                                {
+                                    GasCalculator.FlowParStruct flow = new GasCalculator.FlowParStruct { dPtmode = taps, dPipeD = pipe, dOrificeD = pipe * beta, FlowPressure = pressure, FlowTemperature = 293.15, DifferentialPressure = dp };
+                                    Assert.True(new FlowCal().OFlowCal(ref gas, ref flow) > 0, pressure + " Pa, " + pipe + " mm, β " + beta + ", taps " + taps + ", Δp " + dp);
+                                }
+                }
+                GasCalculator.GasPropsSTRUCT cold = GasCalculatorTests.Gas(GasCalculatorTests.PipelineGas(), 0, 1e6, -26.85);
+                new GasCalculator().Zcal(ref cold, 0);
+            });
+            Assert.True(sweep.Wait(TimeSpan.FromSeconds(60)));
         }
 
         [Fact]

@@ -70,26 +70,17 @@ namespace DraneVan
                     C[i] = A[i] - A[i - 1];
                 }
                 //差迭代收敛，记录结果
-                if (A[2] == A[1] || C[2] == C[1])
+                if (!(Math.Abs((dPressDelt - A[2] / B[1]) / dPressDelt) > 0.000000000001))
                 {
-                    // Base flow is recovered from the converged Reynolds number relation. It is
-                    // written only when two successive estimates or steps are exactly equal. In
-                    // every other case dBaseFlow keeps its earlier value.
+                    // The loop ends when two successive coefficients agree to a relative 1e-12,
+                    // and base flow is recovered from the Reynolds number relation of that pass.
                     dBaseFlow = dPressDelt * FlowPar.dDViscosity * FlowPar.dPipeD * B[2] / (1530000 * GasPar.dRD_Real);
                     // The last Reynolds estimate is kept because the roughness correction needs it
                     // further down.
                     FlowPar.dRnPipe=A[2];
                     FlowPar.DischargeCoefficient =B[2];
-                    
-                }
-
-                //误差计算
-                if (!(Math.Abs((dPressDelt - A[2] / B[1]) / dPressDelt) > 0.00000000000000005))
-                {                   
-                    // The relative tolerance of 5e-17 is below the precision of a double. In
-                    // practice the loop ends only when the two estimates agree to full precision.
                     break;
-                }                
+                }
                 //差迭代法求解下一步的值
                 A[0] = A[i - 1] - C[i - 1] * ((A[i - 1] - A[i - 2]) / (C[i - 1] - C[i - 2]));
             } while (true);
