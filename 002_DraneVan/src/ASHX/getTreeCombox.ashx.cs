@@ -232,13 +232,10 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    if (context.Session["regDateTime"].ToString() != "")
+                    if (context.Session["regDateTime"].ToString() != "" && DateTime.Parse(context.Session["regDateTime"].ToString()).AddDays(10) >= DateTime.Now)
                     {
-                        if (DateTime.Parse(context.Session["regDateTime"].ToString()).AddDays(10) >= DateTime.Now)
-                        {
-                            context.Response.Write("1");
-                            context.Response.End();
-                        }
+                        context.Response.Write("1");
+                        context.Response.End();
                     }
                     else
                     {
@@ -371,13 +368,6 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    if (context.Session["regDateTime"].ToString() != "")
-                    {
-                        if (DateTime.Parse(context.Session["regDateTime"].ToString()).AddDays(10) >= DateTime.Now)
-                        {
-                            ret = 1;
-                        }
-                    }
                     string userID = context.Request.Form["userID"];
                     string menuID = context.Request.Form["menuID"];
                     DataTable dt = MySQLHelper.ExecuteDataTable("select * from buy_total where user_id=@userId", CommandType.Text, new MySqlParameter[] { new MySqlParameter("@userId", context.Session["userAccount"].ToString()) });
@@ -420,6 +410,13 @@ namespace DraneVan.ASHX
                     {
                         ret = 0;
                     }
+                    if (context.Session["regDateTime"].ToString() != "")
+                    {
+                        if (DateTime.Parse(context.Session["regDateTime"].ToString()).AddDays(10) >= DateTime.Now)
+                        {
+                            ret = 1;
+                        }
+                    }
                 }
                 context.Response.Write(ret);
                 context.Response.End();
@@ -432,11 +429,11 @@ namespace DraneVan.ASHX
             DataTable dtInfomation = MySQLHelper.ExecuteDataTable("select * from buy_total where user_id=@userId and Menu_ID=@menuId", CommandType.Text, new MySqlParameter[] { new MySqlParameter("@userId", userID ?? ""), new MySqlParameter("@menuId", Menu_ID ?? "") });
             if (dtInfomation.Rows.Count > 0)
             {
-                if (dtInfomation.Rows[0]["remaintimes"].ToString() == "无限制")
+                if (dtInfomation.Rows[0]["Buy_Type"].ToString() == "无限制")
                 {
                     retInt = 1;
                 }
-                if (dtInfomation.Rows[0]["endDate"].ToString() != "")
+                else if (dtInfomation.Rows[0]["endDate"].ToString() != "")
                 {
                     DateTime d = DateTime.Parse(dtInfomation.Rows[0]["endDate"].ToString());
                     if (d >= DateTime.Now)

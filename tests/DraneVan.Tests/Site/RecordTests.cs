@@ -69,45 +69,63 @@ namespace DraneVan.Tests.Site
             Assert.Equal(saved, site.Get(Tree + "getMessage"));
         }
 
+        /// <summary>
+        /// Registers an account, moves its registration back past the 10-day trial (through another
+        /// account's session) and logs it in.
+        /// </summary>
+        private static string[] LoginAfterTheTrial(SiteClient site)
+        {
+            SiteClient admin = new SiteClient();
+            admin.LoginNewAccount();
+            string[] account = SiteClient.NewAccount();
+            site.Register("ASHX/login.ashx", account);
+            admin.Post(Tree + "updateData", "par", "user,user_account~" + account[0] + ",regDateTime~2026-01-01 00:00:00");
+            site.Login("ASHX/login.ashx", account[0], account[2]);
+            return account;
+        }
+
         [Fact]
         public void AnOrderIsPlacedActivatedAndEnablesItsFunction()
         {
             SiteClient site = new SiteClient();
-            string[] account = site.LoginNewAccount();
+            string[] account = LoginAfterTheTrial(site);
             string a = account[0], order = "D" + a;
             Assert.Contains("\"Menu_ID\":\"M0101\"", site.Post("Pages/Z_System/BUY_GN.aspx?action=getDataGrid", "par", ""));
             Assert.Contains("\"买断价格\":\"2000\"", site.Post("Pages/Z_System/buy.aspx?action=getDataGrid", "par", "system_menu@Menu_ID~'M0101'"));
             Assert.Contains("\"买断价格\":\"2000\"", site.Post("Pages/Z_System/buy.aspx?action=activeOrderNo", "par", "system_menu@Menu_ID~'M0101'"));
 
             // The grid's last row is its footer, which SaveDataGrid drops.
-            string rows = "[{\"Menu_ID\":\"M0101\",\"Buy_Type\":\"买次数\",\"Buy_Num\":\"2\"},{\"Menu_ID\":\"M0102\",\"Buy_Type\":\"包月\",\"Buy_Num\":\"1\"},{\"Menu_ID\":\"\",\"Buy_Type\":\"\",\"Buy_Num\":\"\"}]";
-            Assert.Equal("成功购买2模块！", site.Post(Tree + "SaveDataGrid", "par", "buy_detail@" + rows + "@" + a + "_" + a + "00_" + order + "@"));
+            string rows = "[{\"Menu_ID\":\"M0101\",\"Buy_Type\":\"买次数\",\"Buy_Num\":\"2\"},{\"Menu_ID\":\"M0102\",\"Buy_Type\":\"包月\",\"Buy_Num\":\"1\"},{\"Menu_ID\":\"M0103\",\"Buy_Type\":\"无限制\",\"Buy_Num\":\"1\"},{\"Menu_ID\":\"\",\"Buy_Type\":\"\",\"Buy_Num\":\"\"}]";
+            Assert.Equal("成功购买3模块！", site.Post(Tree + "SaveDataGrid", "par", "buy_detail@" + rows + "@" + a + "_" + a + "00_" + order + "@"));
             Assert.Equal("[{\"id\":\"" + order + "\",\"text\":\"" + order + "\",\"state\":\"open\"}]", site.Get(Tree + "getOrder&type=wjh"));
 
             Assert.Equal("0", site.Post(Tree + "getEnable", "userID", a, "menuID", "M0101"));
-            Assert.Equal("新购买2项功能！", site.Post("Pages/Z_System/BUY_GN.aspx?action=activeOrderNo", "userID", a, "orderID", order));
+            Assert.Equal("新购买3项功能！", site.Post("Pages/Z_System/BUY_GN.aspx?action=activeOrderNo", "userID", a, "orderID", order));
             Assert.Equal("[{\"id\":\"" + order + "\",\"text\":\"" + order + "\",\"state\":\"open\"}]", site.Get(Tree + "getOrder&type=yjh"));
             Assert.Equal("1", site.Post(Tree + "getEnable", "userID", a, "menuID", "M0101"));
             Assert.Equal("1", site.Post(Tree + "getEnable", "userID", a, "menuID", "M0102"));
+
+            // Two uses bought: two calls count them down, the third and getEnable find none left.
+            Assert.Equal("1", site.Post(Tree + "setRemainTimes", "userID", a, "menuID", "M0101"));
+            Assert.Equal("1", site.Post(Tree + "setRemainTimes", "userID", a, "menuID", "M0101"));
+            Assert.Equal("0", site.Post(Tree + "setRemainTimes", "userID", a, "menuID", "M0101"));
+            Assert.Equal("0", site.Post(Tree + "getEnable", "userID", a, "menuID", "M0101"));
+            Assert.Equal("1", site.Post(Tree + "setRemainTimes", "userID", a, "menuID", "M0103"));
+            Assert.Equal("1", site.Post(Tree + "getEnable", "userID", a, "menuID", "M0103"));
         }
 
         [Fact]
-        public void TheTrialEndsTenDaysAfterRegistration()
+        public void TheTrialOpensEveryFunctionForTenDays()
         {
-            SiteClient admin = new SiteClient();
-            admin.LoginNewAccount();
-            string[] old = SiteClient.NewAccount();
-            SiteClient site = new SiteClient();
-            site.Register("ASHX/login.ashx", old);
-            admin.Post(Tree + "updateData", "par", "user,user_account~" + old[0] + ",regDateTime~2026-01-01 00:00:00");
-            site.Login("ASHX/login.ashx", old[0], old[2]);
-            Assert.Equal("0", site.Post(Tree + "getEnable", "userID", old[0], "menuID", "M0101"));
-            Assert.Equal("", site.Post(Tree + "setRemainTimes", "userID", old[0], "menuID", "M0101"));
-
             SiteClient fresh = new SiteClient();
             string a = fresh.LoginNewAccount()[0];
+            Assert.Equal("1", fresh.Post(Tree + "getEnable", "userID", a, "menuID", "M0101"));
             Assert.Equal("1", fresh.Post(Tree + "setRemainTimes", "userID", a, "menuID", "M0101"));
-            Assert.Equal("0", fresh.Post(Tree + "getEnable", "userID", a, "menuID", "M0101"));
+
+            SiteClient site = new SiteClient();
+            string old = LoginAfterTheTrial(site)[0];
+            Assert.Equal("0", site.Post(Tree + "getEnable", "userID", old, "menuID", "M0101"));
+            Assert.Equal("0", site.Post(Tree + "setRemainTimes", "userID", old, "menuID", "M0101"));
         }
 
         [Theory]
