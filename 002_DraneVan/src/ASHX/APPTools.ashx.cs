@@ -53,7 +53,7 @@ namespace DraneVan.ASHX
                     dv3 = dtJLD.DefaultView;
                     dv3.RowFilter = "ORG_ID='" + dt3Cope.Rows[i]["ORG_ID"] + "'";
                     dt3 = dv3.ToTable(false, "ID", "JLD_Name");
-                    if (dt3.Rows.Count == 0) { jld += "{},"; }
+                    if (dt3.Rows.Count == 0) { jld += JSONConvert.ToJson(dt3, dt3Cope.Rows[i]["ORG_ID"].ToString()) + ","; }
                     else
                     {
                         jld += JSONConvert.ToJson(dt3, dt3Cope.Rows[i]["ORG_ID"].ToString());

@@ -51,7 +51,7 @@ namespace DraneVan.ASHX
                     dtDwzc = view.ToTable(false, new string[] { "ID", "JLD_Name" });
                     if (dtDwzc.Rows.Count == 0)
                     {
-                        theJLD += "{},";
+                        theJLD += JSONConvert.ToJson(dtDwzc, dtTemp.Rows[i]["ORG_ID"].ToString()) + ",";
                     }
                     else
                     {

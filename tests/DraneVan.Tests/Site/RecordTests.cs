@@ -1,4 +1,7 @@
+using System.Linq;
 using System.Net;
+using System.Text.RegularExpressions;
+using System.Web.Script.Serialization;
 using Xunit;
 
 namespace DraneVan.Tests.Site
@@ -21,10 +24,17 @@ namespace DraneVan.Tests.Site
             Assert.Contains("\"text\":\"J1\",\"state\":\"open\"}", site.Get(Tree + "getJld"));
             Assert.Contains("{\"id\":\"G1\",\"text\":\"C1\",\"state\":\"open\"}", site.Get(Tree + "getGSC"));
 
+            // A second station, with no metering point, gets an empty list.
+            site.Post(Tree + "insertData", "par", "organization,x~x,ORG_ID~" + a + "02~ORG_NAME~S2~ORG_PARENT_ID~" + a + "00");
             string select = site.Get(Tree + "getJldSelect");
-            Assert.StartsWith("[{\"DWZC\":[{\"ORG_ID\":\"" + a + "01\",\"ORG_NAME\":\"S1\"}]},{\"JLD\":[{\"" + a + "01\":[{\"ID\":\"", select);
-            Assert.Contains("\"JLD_Name\":\"J1\"}]}]}]", select);
+            Assert.StartsWith("[{\"DWZC\":[{\"ORG_ID\":\"" + a + "01\",\"ORG_NAME\":\"S1\"},{\"ORG_ID\":\"" + a + "02\",\"ORG_NAME\":\"S2\"}]},{\"JLD\":[{\"" + a + "01\":[{\"ID\":\"", select);
+            Assert.Contains("\"JLD_Name\":\"J1\"}],\"" + a + "02\":[]}]}]", select);
+            new JavaScriptSerializer().DeserializeObject(select);
             Assert.Equal(select, site.Post("ASHX/APPTools.ashx?action=getJldMobile", "phoneNo", a));
+
+            // The top menu in showorder order, 10 after 5.
+            MatchCollection top = Regex.Matches(site.Get(Tree + "getTree"), "\"id\":\"(M\\d\\d)\"");
+            Assert.Equal("M01 M02 M03 M04 M05 M10", string.Join(" ", top.Cast<Match>().Select(m => m.Groups[1].Value)));
             Assert.StartsWith("[{\"value\":\"" + a + "01\",\"text\":\"S1\",\"children\": [{\"value\":\"", site.Post("ASHX/APPTools.ashx?action=getJldMobilePicker", "phoneNo", a));
         }
 
