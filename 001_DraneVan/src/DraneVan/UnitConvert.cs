@@ -25,7 +25,7 @@ namespace DraneVan
                     ds = new double[] { 1.0, 1000.0, 1000000.0, 1.0 / 1000, 0.000984207, 0.00110231, 2.20462, 35.27400 };
                     break;
                 case "rl":
-                    ds = new double[] { 1.0, 0.000000377672, 0.101972, 9.86923E-3, 107.0, 0.000238846, 2.77778E-7, 3.72506E-7, 0.737562, 9.478130E-4 };
+                    ds = new double[] { 1.0, 0.000000377672, 0.101972, 9.86923E-3, 1E7, 0.000238846, 2.77778E-7, 3.72506E-7, 0.737562, 9.478130E-4 };
                     break;
                 case "nlll":
                     ds = new double[] { 1.0, 3600.0, 86400.0, 238.846, 859845.6, 947.813, 3.4121268E06 };
@@ -126,10 +126,10 @@ namespace DraneVan
                     // 0.0.
                     return result;
                 case "cd":
-                    ds = new double[] { 1.0, 10.0, 100.0, 1000.0, 3.28038, 39.37007874015748, 1E-3, 1.0 / 1609, 0.546746856205577, .000539956803455, 1E10, 1.093613, 39370.0787401575, 1.0 / 5.02921 };
+                    ds = new double[] { 1.0, 10.0, 100.0, 1000.0, 3.280839895013123, 39.37007874015748, 1E-3, 1.0 / 1609, 0.546746856205577, .000539956803455, 1E10, 1.093613, 39370.0787401575, 1.0 / 5.02921 };
                     break;
                 case "mj":
-                    ds = new double[] { 1.0, 100.0, 1E4, 1E6, 10.7608929444, 1550.00310, 1E-6, 1E-4, 1E-2, 0.0002471, 3.86102158E-7, 1.19599 };
+                    ds = new double[] { 1.0, 100.0, 1E4, 1E6, 10.763910416709722, 1550.00310, 1E-6, 1E-4, 1E-2, 0.0002471, 3.86102158E-7, 1.19599 };
                     break;
                 case "sj":
                     ds = new double[] { 1.0, 1.0 * 60.0, 1.0 / 24, 3600.0 };
@@ -161,12 +161,14 @@ namespace DraneVan
                 // Truncates toward zero at the requested decimal place. For example, 2.345 with 2
                 // places gives 234.5, which truncates to 234.
                 answer = (long)(value * Math.Pow(10, weishu));
-                // Multiplies the leftover fraction by 10 to get the next digit. Convert.ToInt32
-                // rounds half to even, so 0.5 becomes a 5 and 234 becomes 235, giving 2.35.
-                d = Convert.ToInt32(((value * Math.Pow(10, weishu)) - answer) * 10);
-                if (d >= 5)
+                // Multiplies the leftover fraction by 10 and truncates it to get the next digit
+                // (after rounding off the binary noise at 9 places, so 4.9999999999997 counts as
+                // 5), so 0.5 gives a 5 and 234 becomes 235, giving 2.35; a negative value rounds
+                // away from zero the same way.
+                d = Convert.ToInt32(Math.Truncate(Math.Round(((value * Math.Pow(10, weishu)) - answer) * 10, 9)));
+                if (Math.Abs(d) >= 5)
                 {
-                    answer = answer + 1;
+                    answer = answer + Math.Sign(value);
                 }
                 return answer / Math.Pow(10, weishu);
             }
