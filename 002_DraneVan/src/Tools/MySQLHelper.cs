@@ -49,7 +49,7 @@ namespace DraneVan.Tools
                     return val;
                 }
                 catch  { 
-                    return 0;
+                    return -1;
                 }
             }
         }
@@ -72,6 +72,10 @@ namespace DraneVan.Tools
             {
                 throw e;
             }
+            finally
+            {
+                conn.Close();
+            }
         }
         public static DataTable ExecuteDataTable(string cmdText, CommandType cmdType = CommandType.Text, params MySqlParameter[] commandParameters)
         {
@@ -90,7 +94,11 @@ namespace DraneVan.Tools
             }
             catch (Exception)
             {
-                return null;
+                throw;
+            }
+            finally
+            {
+                conn.Close();
             }
         }
     }
