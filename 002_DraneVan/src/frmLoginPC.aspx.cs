@@ -54,7 +54,7 @@ namespace DraneVan
                 {
                     rng.GetBytes(buffer);
                     uint value = BitConverter.ToUInt32(buffer, 0);
-                    strNum = strNum + (1 + value % 8); //去掉0是因为0开头会当8进制
+                    strNum = strNum + (1 + value % 9); //去掉0是因为0开头会当8进制
                 }
             }
             return strNum;
@@ -71,7 +71,8 @@ namespace DraneVan
             Response.ContentType = "text/plain";
 
             String phoneNo = Request["phoneNo"];
-            String code = Request["code"];
+            String code = getCode();
+            Session["smsCode"] = phoneNo + "," + code;
 
 
             String accessKeyId = "YOUR_ACCESS_KEY_ID";
@@ -90,6 +91,7 @@ namespace DraneVan
             request.AddQueryParameters("TemplateCode", "YOUR_SMS_TEMPLATE_CODE");//验证码模板
             request.AddQueryParameters("TemplateParam", "{\"code\":\"" + code + "\"}");
 
+            String ret = "";
             try
             {
                 CommonResponse response = client.GetCommonResponse(request);
@@ -98,13 +100,15 @@ namespace DraneVan
             catch (ServerException e1)
             {
                 System.Console.WriteLine(e1);
+                ret = "短信发送失败";
             }
             catch (ClientException e11)
             {
                 System.Console.WriteLine(e11);
+                ret = "短信发送失败";
             }
 
-            Response.Write("");
+            Response.Write(ret);
             Response.End();
         }
 
@@ -124,6 +128,11 @@ namespace DraneVan
             string userName1 = enc.Decrypt(userName);
             string passwd1 = enc.Decrypt(passwd);
             string phoneNo1 = enc.Decrypt(phoneNo);
+            if (Session["smsCode"] as string != phoneNo1 + "," + Request["code"])
+            {
+                Response.Write("验证码错误");
+                Response.End();
+            }
 
             DataTable dt1 = MySQLHelper.ExecuteDataTable(stringSQL.strSQL_User + EscapeSql(userName1) + "' or user_account='" + EscapeSql(userAccount1) + "' or phoneNo='" + EscapeSql(phoneNo1) + "'", CommandType.Text);
             if (dt1.Rows.Count == 0)
@@ -146,7 +155,7 @@ namespace DraneVan
                 n = MySQLHelper.ExecuteNonQuery(strSQL1, CommandType.Text,
                     new MySqlParameter("@userAccount", userAccount1),
                     new MySqlParameter("@userName", userName1),
-                    new MySqlParameter("@passwd", passwd1),
+                    new MySqlParameter("@passwd", PasswordHash.Hash(passwd1)),
                     new MySqlParameter("@orgID", userAccount1 + "00"),
                     new MySqlParameter("@regDateTime", DateTime.Now.ToString()),
                     new MySqlParameter("@phoneNo", phoneNo1));
@@ -198,13 +207,13 @@ namespace DraneVan
             DataTable dt1 = MySQLHelper.ExecuteDataTable(stringSQL.strSQL_User + EscapeSql(user_name) + "' or user_account='" + EscapeSql(user_name) + "' or phoneNo='" + EscapeSql(user_name) + "'", CommandType.Text);
             if (dt1.Rows.Count > 0)
             {
-                if (dt1.Rows[0]["pswd"].ToString() == oldpasswd1)
+                if (PasswordHash.Verify(oldpasswd1, dt1.Rows[0]["pswd"].ToString()))
                 {
-                    string strSQL1 = "update user set pswd=@newpasswd where user_name=@userName or user_account=@userName or phoneNo=@userName";
+                    string strSQL1 = "update user set pswd=@newpasswd where user_account=@userAccount";
                     int n = 0;
                     n = MySQLHelper.ExecuteNonQuery(strSQL1, CommandType.Text,
-                        new MySqlParameter("@newpasswd", newpasswd1),
-                        new MySqlParameter("@userName", user_name));
+                        new MySqlParameter("@newpasswd", PasswordHash.Hash(newpasswd1)),
+                        new MySqlParameter("@userAccount", dt1.Rows[0]["user_account"].ToString()));
                     if (n >= 0)
                     {
                         Response.Write("ok");
@@ -242,7 +251,7 @@ namespace DraneVan
             {
                 if (dt1.Rows[0]["loginflag"].ToString() == "0" || dt1.Rows[0]["loginflag"].ToString() == "")
                 {
-                    if (dt1.Rows[0]["pswd"].ToString() == passwd1)
+                    if (PasswordHash.Verify(passwd1, dt1.Rows[0]["pswd"].ToString()))
                     {
                         Session["userName"] = dt1.Rows[0]["user_name"].ToString();
                         Session["userAccount"] = dt1.Rows[0]["user_account"].ToString();
@@ -251,10 +260,10 @@ namespace DraneVan
                         Session["userAuthority"] = dt1.Rows[0]["authority"].ToString();
                         Session["phoneNo"] = dt1.Rows[0]["phoneNo"].ToString();
                         Session["regDateTime"] = dt1.Rows[0]["regDateTime"].ToString();
-                        string strSQL1 = "update user set loginflag='1' ,logintime=@logintime where user_name=@userName or user_account=@userName or phoneNo=@userName";
+                        string strSQL1 = "update user set loginflag='1' ,logintime=@logintime where user_account=@userAccount";
                         int n = MySQLHelper.ExecuteNonQuery(strSQL1, CommandType.Text,
                             new MySqlParameter("@logintime", DateTime.Now.ToString()),
-                            new MySqlParameter("@userName", username1));
+                            new MySqlParameter("@userAccount", dt1.Rows[0]["user_account"].ToString()));
 
                         Session.Timeout = 5;
 
@@ -291,9 +300,9 @@ namespace DraneVan
         public static string DecodeBase64(System.Text.Encoding encode, string result)
         {
             string decode = "";
-            byte[] bytes = Convert.FromBase64String(result);
             try
             {
+                byte[] bytes = Convert.FromBase64String(result);
                 decode = encode.GetString(bytes);
             }
             catch

@@ -110,7 +110,7 @@ namespace DraneVan.ASHX
                 string str = "[";
                 for (int i = 0; i < dt3.Rows.Count; i++)
                 {
-                    str += "{\"value\":\"" + dt3.Rows[i]["ORG_ID"] + "\",\"text\":\"" + dt3.Rows[i]["ORG_NAME"] + "\"";
+                    str += "{\"value\":\"" + HttpUtility.JavaScriptStringEncode(dt3.Rows[i]["ORG_ID"].ToString()) + "\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(dt3.Rows[i]["ORG_NAME"].ToString()) + "\"";
                     dv3 = dtJLD.DefaultView;
                     dv3.RowFilter = "ORG_ID='" + dt3.Rows[i]["ORG_ID"] + "'";
                     DataTable dtp = dv3.ToTable(false, "ID", "JLD_Name");
@@ -119,7 +119,7 @@ namespace DraneVan.ASHX
                         str += ",\"children\": [";
                         for (int j = 0; j < dtp.Rows.Count; j++)
                         {
-                            str += "{\"value\":\"" + dtp.Rows[j]["ID"] + "\",\"text\":\"" + dtp.Rows[j]["JLD_Name"] + "\"},";
+                            str += "{\"value\":\"" + dtp.Rows[j]["ID"] + "\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(dtp.Rows[j]["JLD_Name"].ToString()) + "\"},";
                         }
                         str = str.TrimEnd(',') + "]},";
                     }
@@ -144,7 +144,7 @@ namespace DraneVan.ASHX
                 if (dtUser2.Rows.Count > 0)//账户存在的时候才继续检测登录数据
                 {
                     user_psw = dtUser2.Rows[0]["pswd"].ToString();
-                    if (dtUser2.Rows[0]["pswd"].ToString() == psw)
+                    if (PasswordHash.Verify(psw, dtUser2.Rows[0]["pswd"].ToString()))
                     {
                         string strSQL_Login = "insert into loginrecord (user_id,login_DateTime,IP) values (@user_id,@login_DateTime,@IP)";
                         int rowStrSQL_Login = MySQLHelper.ExecuteNonQuery(strSQL_Login, CommandType.Text,

@@ -26,10 +26,10 @@ namespace DraneVan.ASHX
             if (context.Request["action"] == "login")
             {
                 context.Response.ContentType = "text/plain";
-                if (!string.IsNullOrEmpty(context.Request.QueryString["UID"]))
+                if (!string.IsNullOrEmpty(context.Request.Form["UID"]))
                 {
-                    _userGet = context.Request.QueryString["UID"];
-                    _passGet = context.Request.QueryString["P"];
+                    _userGet = context.Request.Form["UID"];
+                    _passGet = context.Request.Form["P"];
                 }
                 else
                 {
@@ -48,7 +48,7 @@ namespace DraneVan.ASHX
                 {
                     if (_dt.Rows[0]["loginflag"].ToString() == "0" || _dt.Rows[0]["loginflag"].ToString() == "")
                     {
-                        if (_dt.Rows[0]["pswd"].ToString() == _pass)
+                        if (PasswordHash.Verify(_pass, _dt.Rows[0]["pswd"].ToString()))
                         {
                             context.Session["userName"] = _dt.Rows[0]["user_name"].ToString();
                             context.Session["userAccount"] = _dt.Rows[0]["user_account"].ToString();
@@ -60,7 +60,7 @@ namespace DraneVan.ASHX
                             //设置用户登录状态，1为登录，0为退出
 
 
-                            string _sqlForUpdate = "update user set loginflag='1' ,logintime='" + DateTime.Now.ToString() + "' where user_name='" + _escape(_user) + "' or user_account='" + _escape(_user) + "' or phoneNo='" + _escape(_user) + "'";
+                            string _sqlForUpdate = "update user set loginflag='1' ,logintime='" + DateTime.Now.ToString() + "' where user_account='" + _escape(_dt.Rows[0]["user_account"].ToString()) + "'";
                             int r = MySQLHelper.ExecuteNonQuery(_sqlForUpdate);
 
                             context.Session.Timeout = 5;
@@ -93,8 +93,8 @@ namespace DraneVan.ASHX
             {
                 context.Response.ContentType = "text/plain";
 
-                _userGet = context.Request.QueryString["UID"];
-                _passGet = context.Request.QueryString["P"];
+                _userGet = context.Request.Form["UID"];
+                _passGet = context.Request.Form["P"];
 
                 
                 string _result = "";                    //返回结果
@@ -104,7 +104,7 @@ namespace DraneVan.ASHX
                 {
                     if (_dt.Rows[0]["loginflag"].ToString() == "0" || _dt.Rows[0]["loginflag"].ToString() == "")
                     {
-                        if (_dt.Rows[0]["pswd"].ToString() == _passGet)
+                        if (PasswordHash.Verify(_passGet, _dt.Rows[0]["pswd"].ToString()))
                         {
                             context.Session["userName"] = _dt.Rows[0]["user_name"].ToString();
                             context.Session["userAccount"] = _dt.Rows[0]["user_account"].ToString();
@@ -116,7 +116,7 @@ namespace DraneVan.ASHX
                             //设置用户登录状态，1为登录，0为退出
 
 
-                            string _sqlForUpdate = "update user set loginflag='1' ,logintime='" + DateTime.Now.ToString() + "' where user_name='" + _escape(_userGet) + "' or user_account='" + _escape(_userGet) + "' or phoneNo='" + _escape(_userGet) + "'";
+                            string _sqlForUpdate = "update user set loginflag='1' ,logintime='" + DateTime.Now.ToString() + "' where user_account='" + _escape(_dt.Rows[0]["user_account"].ToString()) + "'";
                             int r = MySQLHelper.ExecuteNonQuery(_sqlForUpdate);
 
                             context.Session.Timeout = 5;
@@ -205,7 +205,7 @@ namespace DraneVan.ASHX
                 _strSQL = _strSQL + "phoneNo) values(";
                 _strSQL = _strSQL + "'" + _escape(userAccount) + "',";
                 _strSQL = _strSQL + "'" + _escape(userName) + "',";
-                _strSQL = _strSQL + "'" + _escape(passwd) + "',";
+                _strSQL = _strSQL + "'" + _escape(PasswordHash.Hash(passwd)) + "',";
                 _strSQL = _strSQL + "'" + _escape(userAccount) + "00',";
                 _strSQL = _strSQL + "'" + DateTime.Now.ToString() + "',";
                 _strSQL = _strSQL + "'"  + _escape(phoneNo) + "')";
@@ -247,9 +247,9 @@ namespace DraneVan.ASHX
             DataTable _dt = MySQLHelper.ExecuteDataTable(stringSQL.strSQL_User + _escape(userName) + "' or user_account='" + _escape(userName) + "' or phoneNo='" + _escape(userName) + "'");
             if (_dt.Rows.Count > 0)
             {
-                if (_dt.Rows[0]["pswd"].ToString() == oldpasswd)
+                if (PasswordHash.Verify(oldpasswd, _dt.Rows[0]["pswd"].ToString()))
                 {
-                    string _strSQL = "update user set pswd='" + _escape(newpasswd) + "' where user_name='" + _escape(userName) + "' or user_account='" + _escape(userName) + "' or phoneNo='" + _escape(userName) + "'";
+                    string _strSQL = "update user set pswd='" + _escape(PasswordHash.Hash(newpasswd)) + "' where user_account='" + _escape(_dt.Rows[0]["user_account"].ToString()) + "'";
                     int r = 0;
                     r = MySQLHelper.ExecuteNonQuery(_strSQL);
                     if (r >= 0)

@@ -5,7 +5,9 @@ using System.Net;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Xml;
+using MySql.Data.MySqlClient;
 
 namespace DraneVan.Tests.Site
 {
@@ -16,7 +18,8 @@ namespace DraneVan.Tests.Site
     public class SiteClient
     {
         public const string BaseUrl = "http://127.0.0.1:8080/";
-        private static readonly string keyXml = ReadKey();
+        private static readonly XmlDocument config = ReadConfig();
+        private static readonly string keyXml = config.SelectSingleNode("//appSettings/add[@key='RSAPrivateKey']").Attributes["value"].Value;
         private readonly HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { BaseAddress = new Uri(BaseUrl) };
 
         public string Get(string path)
@@ -59,9 +62,32 @@ namespace DraneVan.Tests.Site
             return new[] { "a" + id, "u" + id, "p" + id, "1" + id };
         }
 
-        public string Register(string page, string[] account)
+        /// <summary>
+        /// Registers an account; the login pages first send the phone a code (SmsCode) and want it back.
+        /// </summary>
+        public string Register(string page, string[] account, string code = null)
         {
-            return Post(page + "?action=ZC", "userAccount", Encrypt(account[0]), "userName", Encrypt(account[1]), "passwd", Encrypt(account[2]), "phoneNo", Encrypt(account[3]));
+            code = code ?? (page.EndsWith(".aspx") ? SmsCode(page, account[3]) : "");
+            return Post(page + "?action=ZC", "userAccount", Encrypt(account[0]), "userName", Encrypt(account[1]), "passwd", Encrypt(account[2]), "phoneNo", Encrypt(account[3]), "code", code);
+        }
+
+        /// <summary>
+        /// Asks the page to send the phone a code, and reads the code from what the SMS stand-in
+        /// reports in the server's output, which start.sh logs.
+        /// </summary>
+        public string SmsCode(string page, string phone)
+        {
+            Post(page + "?action=YANZHENG", "phoneNo", phone);
+            MatchCollection sent = Regex.Matches(File.ReadAllText("/tmp/dranevan/fastcgi.log"), "\"PhoneNumbers\":\"" + phone + "\".*?code\\W+(\\d+)");
+            return sent[sent.Count - 1].Groups[1].Value;
+        }
+
+        /// <summary>
+        /// The first value of a query on the site's database.
+        /// </summary>
+        public static string Sql(string query, string name, string value)
+        {
+            return Convert.ToString(MySqlHelper.ExecuteScalar(config.SelectSingleNode("//connectionStrings/add[@name='DBConnectionString']").Attributes["connectionString"].Value, query, new MySqlParameter(name, value)));
         }
 
         public string Login(string page, string user, string password)
@@ -81,7 +107,7 @@ namespace DraneVan.Tests.Site
             return account;
         }
 
-        private static string ReadKey()
+        private static XmlDocument ReadConfig()
         {
             DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
             while (!File.Exists(Path.Combine(dir.FullName, "DraneVan.sln")))
@@ -90,7 +116,7 @@ namespace DraneVan.Tests.Site
             }
             XmlDocument config = new XmlDocument();
             config.Load(Path.Combine(dir.FullName, "002_DraneVan", "src", "Web.config"));
-            return config.SelectSingleNode("//appSettings/add[@key='RSAPrivateKey']").Attributes["value"].Value;
+            return config;
         }
     }
 }
