@@ -16,6 +16,12 @@ namespace DraneVan.ASHX
 
         private string strUserID = "";
 
+        /// <summary>
+        /// 表格操作（getDataGrid、delData、updateData、insertData、SaveDataGrid、SaveOneDataGrid）的表：
+        /// 一般用户只能操作这些表，其余表（用户、购买、登录记录等）只有王明远能操作
+        /// </summary>
+        private static readonly string[] userGridTables = { "organization", "jld", "gsc", "message", "buy_detail" };
+
         public DataTable dtFieldName = MySQLHelper.ExecuteDataTable("select * from field_name order by ID");
 
 
@@ -23,6 +29,13 @@ namespace DraneVan.ASHX
         {
             context.Response.ContentType = "text/plain";
             strUserID = context.Session["userAccount"].ToString();
+            string action = context.Request["action"];
+            if ((action == "getDataGrid" || action == "delData" || action == "updateData" || action == "insertData" || action == "SaveDataGrid" || action == "SaveOneDataGrid")
+                && context.Session["userName"].ToString() != "王明远" && Array.IndexOf(userGridTables, (context.Request.Form["par"] ?? "").Split(',', '@')[0]) < 0)
+            {
+                context.Response.Write("没有权限！");
+                context.Response.End();
+            }
             if (context.Request["action"] == "getJldSelect")
             {
                 string userOrgName = context.Session["userOrgID"].ToString();
@@ -336,7 +349,7 @@ namespace DraneVan.ASHX
                 DateTime d = DateTime.Parse(strDate[0] + " " + strDate[1]);
                 string strSQl = "insert into message(";
                 strSQl = strSQl + strfld.Insert(strfld.Length, ",ly_date") + ") values ";
-                strSQl += strValue.Insert(strValue.Length - 1, ",'" + d.ToString() + "'");
+                strSQl += strValue.Insert(strValue.Length - 1, ",'" + d.ToString("yyyy-MM-dd HH:mm:ss") + "'");
                 int iCount = MySQLHelper.ExecuteNonQuery(strSQl);
                 DataTable dt = MySQLHelper.ExecuteDataTable("select * from message where user_Name=@userName", CommandType.Text, new MySqlParameter[] { new MySqlParameter("@userName", context.Session["userName"]?.ToString() ?? "") });
                 retRtings = "[" + JSONConvert.DataTableToJsonList(dt).ToString() + "]";
@@ -737,7 +750,7 @@ namespace DraneVan.ASHX
             }
             catch (Exception ex)
             {
-
+                return ex.Message;
             }
             int i = MySQLHelper.ExecuteNonQuery(strSQL);
             return "成功删除" + i.ToString() + "条记录！";
@@ -763,7 +776,7 @@ namespace DraneVan.ASHX
             }
             catch (Exception ex)
             {
-
+                return ex.Message;
             }
             int iCount = MySQLHelper.ExecuteNonQuery(strSQL);
             return "成功保存" + iCount.ToString() + "条记录！";
@@ -792,7 +805,7 @@ namespace DraneVan.ASHX
             }
             catch (Exception ex)
             {
-
+                return ex.Message;
             }
             int iCount = MySQLHelper.ExecuteNonQuery(strSQL);
             return "成功添加" + iCount.ToString() + "条记录！";
@@ -828,7 +841,7 @@ namespace DraneVan.ASHX
             }
             catch (Exception ex)
             {
-
+                return ex.Message;
             }
             dt = MySQLHelper.ExecuteDataTable(strSQL);
             string strRet = DataTableToJson(dt, true);
@@ -872,11 +885,11 @@ namespace DraneVan.ASHX
                     view.RowFilter = rela + "='" + row[idCol].ToString() + "'";
                     if (view.ToTable().Rows.Count > 0)
                     {
-                        sb.Append("{\"id\":\"" + row[idCol]?.ToString() + "\",\"text\":\"" + row[txtCol]?.ToString() + "\",\"state\":\"closed\"");
+                        sb.Append("{\"id\":\"" + row[idCol]?.ToString() + "\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(row[txtCol]?.ToString()) + "\",\"state\":\"closed\"");
                     }
                     else
                     {
-                        sb.Append("{\"id\":\"" + row[idCol]?.ToString() + "\",\"text\":\"" + row[txtCol]?.ToString() + "\",\"state\":\"open\"");
+                        sb.Append("{\"id\":\"" + row[idCol]?.ToString() + "\",\"text\":\"" + HttpUtility.JavaScriptStringEncode(row[txtCol]?.ToString()) + "\",\"state\":\"open\"");
                     }
 
                     if (tabel.Select(string.Format("{0}='{1}'", rela, row[idCol])).Length != 0)
@@ -975,11 +988,11 @@ namespace DraneVan.ASHX
                         sb.Append("\":\"");
                         if (dt.Columns[j].ColumnName == "RQ")
                         {
-                            sb.Append(dt.Rows[i][j].ToString().Split(' ')[0]);
+                            sb.Append(HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString().Split(' ')[0]));
                         }
                         else
                         {
-                            sb.Append(dt.Rows[i][j].ToString());
+                            sb.Append(HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString()));
                         }
                         sb.Append("\",");
                     }

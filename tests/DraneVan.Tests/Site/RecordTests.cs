@@ -67,6 +67,11 @@ namespace DraneVan.Tests.Site
             Assert.Equal("成功删除1条记录！", site.Post(Tree + "delData", "par", "jld,ID~" + id));
             Assert.Equal("成功删除1条记录！", site.Post(Tree + "SaveDataGrid", "par", "jld@@@[{\"ID\":\"" + (int.Parse(id) + 1) + "\"}]"));
             Assert.StartsWith("{\"total\":0,", site.Post(Tree + "getDataGrid", "par", "jld,ORG_ID~" + a));
+
+            // A failed write says so, and the accounts' and purchases' tables are the administrator's.
+            Assert.Equal("成功添加-1条记录！", site.Post(Tree + "insertData", "par", "jld,x~x,JLD_Name~" + new string('K', 300) + "~ORG_ID~" + a));
+            Assert.Equal("没有权限！", site.Post(Tree + "getDataGrid", "par", "user,~"));
+            Assert.Equal("没有权限！", site.Post(Tree + "updateData", "par", "buy_total,USER_ID~" + a + ",remaintimes~99"));
         }
 
         [Fact]
@@ -80,16 +85,14 @@ namespace DraneVan.Tests.Site
         }
 
         /// <summary>
-        /// Registers an account, moves its registration back past the 10-day trial (through another
-        /// account's session) and logs it in.
+        /// Registers an account, moves its registration back past the 10-day trial (in the database)
+        /// and logs it in.
         /// </summary>
         private static string[] LoginAfterTheTrial(SiteClient site)
         {
-            SiteClient admin = new SiteClient();
-            admin.LoginNewAccount();
             string[] account = SiteClient.NewAccount();
             site.Register("ASHX/login.ashx", account);
-            admin.Post(Tree + "updateData", "par", "user,user_account~" + account[0] + ",regDateTime~2026-01-01 00:00:00");
+            SiteClient.Sql("update user set regDateTime='2026-01-01 00:00:00' where user_account=@a", "@a", account[0]);
             site.Login("ASHX/login.ashx", account[0], account[2]);
             return account;
         }

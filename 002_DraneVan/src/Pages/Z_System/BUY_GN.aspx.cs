@@ -279,11 +279,11 @@ namespace DraneVan.Pages.Z_System
                     jsonBuilder.Append("\":\"");
                     if (dt.Columns[j].ColumnName == "RQ")
                     {
-                        jsonBuilder.Append(dt.Rows[i][j].ToString().Split(' ')[0]);
+                        jsonBuilder.Append(HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString().Split(' ')[0]));
                     }
                     else
                     {
-                        jsonBuilder.Append(dt.Rows[i][j].ToString());
+                        jsonBuilder.Append(HttpUtility.JavaScriptStringEncode(dt.Rows[i][j].ToString()));
                     }
                     jsonBuilder.Append("\",");
                 }
