@@ -83,11 +83,12 @@ namespace DraneVan.Tests.Site
         }
 
         /// <summary>
-        /// The first value of a query on the site's database.
+        /// The first value of a query on the site's database, on a connection of its own (no pool
+        /// left open when the test run ends).
         /// </summary>
         public static string Sql(string query, string name, string value)
         {
-            return Convert.ToString(MySqlHelper.ExecuteScalar(config.SelectSingleNode("//connectionStrings/add[@name='DBConnectionString']").Attributes["connectionString"].Value, query, new MySqlParameter(name, value)));
+            return Convert.ToString(MySqlHelper.ExecuteScalar(config.SelectSingleNode("//connectionStrings/add[@name='DBConnectionString']").Attributes["connectionString"].Value + ";Pooling=false", query, new MySqlParameter(name, value)));
         }
 
         public string Login(string page, string user, string password)
@@ -109,7 +110,7 @@ namespace DraneVan.Tests.Site
 
         private static XmlDocument ReadConfig()
         {
-            DirectoryInfo dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            DirectoryInfo dir = new FileInfo(typeof(SiteClient).Assembly.Location).Directory;
             while (!File.Exists(Path.Combine(dir.FullName, "DraneVan.sln")))
             {
                 dir = dir.Parent;
