@@ -55,8 +55,8 @@ public class GasCalculator
         public double BaseCompressibility;				            // 标况时压缩因子             	
         public double FlowingCompressibility;				        // 上游压缩因子             	
         public double SupercompressibilityFactor;                   // 实际气体修正器           
-        public double BaseDensityRatio;				                // 理想气体在参考状态相对密度          	
-        public double FlowingDensityRatio;				            // 理想气体在上游状态相对密度          	
+        public double BaseMolarDensity;				                // 参考状态摩尔密度，mol/dm3          	
+        public double FlowingMolarDensity;				            // 上游状态摩尔密度，mol/dm3          	
         public double BaseDensity;			                        // 参考密度			
         public double FlowingDensity;			                    // 上游密度			
         public double dRD_Ideal;		                            // 理想相对密度、密度		
@@ -64,7 +64,7 @@ public class GasCalculator
         public double IdealEnthalpy;				                // 基准焓、约等于0kg/kg     
         public double Enthalpy;				                        // 焓			
         public double Entropy;				                        // 熵			
-        public double IdealHeatCapacityRatio;				        // 理想定压比热容           
+        public double IdealHeatCapacityPressure;				        // 理想定压比热容           
         public double HeatCapacityPressure;				            // 实际定压比热容          	
         public double HeatCapacityVolume;				            // 实际体积比热容          	
         public double HeatCapacityRatio;				            // cp/cv的比值，绝热指数    
@@ -91,7 +91,7 @@ public class GasCalculator
         public double BzsxCoefficient;//-------ISO 12213-3 GERG压缩系数，式一所给
         public double BzxxCoefficient;//-------ISO 12213-3,式二所给
         public double TotalC;//--------总摩尔量，不累计H20
-        public double C2Fraction;//--------总摩尔量，累积H20
+        public double TotalCWithWater;//--------总摩尔量，累积H20
         public double C2jFraction;// --------C2组分的摩尔浓度
         public double C3jFraction;// --------C3组分的摩尔浓度
         public double C4jFraction;// --------C4组分的摩尔浓度
@@ -285,14 +285,14 @@ public class GasCalculator
         /// 允许温度的波动范围
         /// </summary>
         public double dTfRange;
-        public double BetaRatioE; //可压缩系数
-        public double GravityFactor; //速度到达系数，通常为1.
-        public double TemperatureFactor; //标稳流系数，通常为1.
+        public double VelocityOfApproachFactor; //渐近速度系数
+        public double GravityFactor; //相对密度系数
+        public double TemperatureFactor; //流动温度系数
         public double dDViscosity; //动力粘度 Pa.s
-        public double dDExpCoefficient; //绝热指数
+        public double dDExpCoefficient; //可膨胀性系数
         public double dRnPipe; //管道的雷诺数
-        public double BulkModulus; // 上游工况密度（或者上游压缩因子）/下游工况密度（或者下游压缩因子）
-        public double dRoughNessPipe; //上游管道粗糙度
+        public double EdgeSharpnessFactor; //孔板锐利度修正系数
+        public double dRoughNessPipe; //上游管道粗糙度修正系数
 //标准孔板流量计算参数
         public double dCdCorrect; //标况Cd修正系数
         public double dCdNozell;  //临界流喷嘴修正系数

@@ -82,14 +82,14 @@ public class Gb11062Compressibility
         // Kay's rule for the pseudo-critical state, and the composition sums.
         ptAGA10.CriticalPressure = 0;
         ptAGA10.CriticalTemperature = 0;
-        ptAGA10.C2Fraction = 0;
+        ptAGA10.TotalCWithWater = 0;
         for (int i = 0; i < x.Length; i++)
         {
             ptAGA10.CriticalPressure += x[i] * Pc[i];
             ptAGA10.CriticalTemperature += x[i] * Tc[i];
-            ptAGA10.C2Fraction += x[i];
+            ptAGA10.TotalCWithWater += x[i];
         }
-        ptAGA10.TotalC = ptAGA10.C2Fraction - x[5];
+        ptAGA10.TotalC = ptAGA10.TotalCWithWater - x[5];
         ptAGA10.C2jFraction = x[3];
         ptAGA10.C3jFraction = x[4];
         ptAGA10.C4jFraction = x[10] + x[11];

@@ -52,14 +52,14 @@ public class Therm
 
         //标况
         double Db = ptDetail.Density(ptAGA10.BaseTemperature, ptAGA10.BasePressure / 1000);
-        ptAGA10.BaseDensityRatio = Db;
+        ptAGA10.BaseMolarDensity = Db;
         ptAGA10.BaseCompressibility = ptDetail.Z(ptAGA10.BaseTemperature, Db);
         ptAGA10.BaseDensity = Db * mw;
 
         //工况
         double Df = ptDetail.Density(ptAGA10.FlowingTemperature, ptAGA10.FlowingPressure / 1000);
         State(ptDetail, x, ptAGA10.FlowingTemperature, Df);
-        ptAGA10.FlowingDensityRatio = Df;
+        ptAGA10.FlowingMolarDensity = Df;
         ptAGA10.FlowingCompressibility = dZ;
         ptAGA10.FlowingDensity = Df * mw;
         ptAGA10.SupercompressibilityFactor = Math.Sqrt(ptAGA10.BaseCompressibility / ptAGA10.FlowingCompressibility);
@@ -72,7 +72,7 @@ public class Therm
         ptAGA10.IdealEnthalpy = dH0 * perKg;
         ptAGA10.Enthalpy = dH * perKg;
         ptAGA10.Entropy = dS * perKg;
-        ptAGA10.IdealHeatCapacityRatio = dCp0 * perKg;
+        ptAGA10.IdealHeatCapacityPressure = dCp0 * perKg;
         ptAGA10.HeatCapacityPressure = dCp * perKg;
         ptAGA10.HeatCapacityVolume = dCv * perKg;
         ptAGA10.HeatCapacityRatio = dCp / dCv;

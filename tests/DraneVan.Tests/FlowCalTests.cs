@@ -60,7 +60,7 @@ namespace DraneVan.Tests
         [Fact]
         public void OrificeFlowUsesTheViscosityAtItsPressure()
         {
-            Assert.Equal(new FlowCal().InterpolateGasDensity(1, 293.15, 2, 1), Orifice(10000, 0).dDViscosity);
+            Assert.Equal(new FlowCal().InterpolateViscosity(1, 293.15, 2, 1), Orifice(10000, 0).dDViscosity);
         }
 
         [Fact]

@@ -71,7 +71,7 @@ namespace DraneVan.Tests
 
             GasCalculator.GasPropsSTRUCT gas = Gas(ReferenceGas(), 0, 1e6, 300);
             cal.Zcal(ref gas, 0);
-            Assert.Equal(1.0, gas.C2Fraction, 9);
+            Assert.Equal(1.0, gas.TotalCWithWater, 9);
             Assert.Equal(1.0 - 0.0001, gas.TotalC, 9);
             Assert.Equal(0.08, gas.C2jFraction, 9);
             Assert.Equal(0.03, gas.C3jFraction, 9);

@@ -28,7 +28,7 @@ namespace DraneVan
             FlowPar.dBeta = FlowPar.dOrificeD / FlowPar.dPipeD;
             // This is the velocity-of-approach factor E = 1/√(1 − β⁴), and it needs β < 1. For β =
             // 0.5 it is 1/√0.9375 ≈ 1.0328.
-            FlowPar.BetaRatioE = 1 / Math.Pow(1 - Math.Pow(FlowPar.dBeta, 4), 0.5);
+            FlowPar.VelocityOfApproachFactor = 1 / Math.Pow(1 - Math.Pow(FlowPar.dBeta, 4), 0.5);
             //计算密度相对于101.325kPa，293.15K空气密度的比值
             FlowPar.GravityFactor = Math.Pow(1 / GasPar.dRD_Real, 0.5);
             //计算温度系数
@@ -36,15 +36,15 @@ namespace DraneVan
             //气体等熵指数
             FlowPar.dKappa = GasPar.dKappa;
             //计算动力粘度
-            FlowPar.dDViscosity = this.InterpolateGasDensity(FlowPar.FlowPressure / 1000000, FlowPar.FlowTemperature, 2, 1);
+            FlowPar.dDViscosity = this.InterpolateViscosity(FlowPar.FlowPressure / 1000000, FlowPar.FlowTemperature, 2, 1);
             //计算可膨胀性系数
             FlowPar.dDExpCoefficient = KePenZhang_JiSuan(FlowPar.FlowPressure/1000000 ,FlowPar.DifferentialPressure,FlowPar.dBeta, FlowPar.dKappa, FlowPar.dCoreType, 0);
-            //压差初值
-            double dPressDelt = 0; 
+            //雷诺数与流出系数之比
+            double dReOverC = 0; 
             // Starting value for the iteration: the pipe Reynolds number divided by the discharge
             // coefficient. Multiplying it by a C value from C_JiSuan gives a Reynolds number, and
             // the loop below relies on exactly that.
-            dPressDelt = 3.1795E-06 * (1530000 * GasPar.dRD_Real / (FlowPar.dDViscosity * FlowPar.dPipeD)) * FlowPar.BetaRatioE * Math.Pow(FlowPar.dOrificeD, 2) * GasPar.SupercompressibilityFactor * FlowPar.GravityFactor * FlowPar.dDExpCoefficient * FlowPar.TemperatureFactor * Math.Sqrt(FlowPar.FlowPressure * FlowPar.DifferentialPressure / 1000000);
+            dReOverC = 3.1795E-06 * (1530000 * GasPar.dRD_Real / (FlowPar.dDViscosity * FlowPar.dPipeD)) * FlowPar.VelocityOfApproachFactor * Math.Pow(FlowPar.dOrificeD, 2) * GasPar.SupercompressibilityFactor * FlowPar.GravityFactor * FlowPar.dDExpCoefficient * FlowPar.TemperatureFactor * Math.Sqrt(FlowPar.FlowPressure * FlowPar.DifferentialPressure / 1000000);
             // A holds Reynolds-number estimates, B the matching discharge coefficients and C the
             // step differences. Only indices 0..2 are used.
             double[] A = new double[4];
@@ -65,16 +65,16 @@ namespace DraneVan
                     // This call can raise a modal MessageBox on every pass when the Reynolds
                     // number falls outside the device range. Even then it still returns a
                     // coefficient, so the iteration keeps going.
-                    B[i] = C_JiSuan(FlowPar.dPipeD, FlowPar.dBeta, A[i - 1], dPressDelt,FlowPar.dPtmode, FlowPar.dCoreType, 0);
-                    A[i] = dPressDelt * B[i];
+                    B[i] = C_JiSuan(FlowPar.dPipeD, FlowPar.dBeta, A[i - 1], dReOverC,FlowPar.dPtmode, FlowPar.dCoreType, 0);
+                    A[i] = dReOverC * B[i];
                     C[i] = A[i] - A[i - 1];
                 }
                 //差迭代收敛，记录结果
-                if (!(Math.Abs((dPressDelt - A[2] / B[1]) / dPressDelt) > 0.000000000001))
+                if (!(Math.Abs((dReOverC - A[2] / B[1]) / dReOverC) > 0.000000000001))
                 {
                     // The loop ends when two successive coefficients agree to a relative 1e-12,
                     // and base flow is recovered from the Reynolds number relation of that pass.
-                    dBaseFlow = dPressDelt * FlowPar.dDViscosity * FlowPar.dPipeD * B[2] / (1530000 * GasPar.dRD_Real);
+                    dBaseFlow = dReOverC * FlowPar.dDViscosity * FlowPar.dPipeD * B[2] / (1530000 * GasPar.dRD_Real);
                     // The last Reynolds estimate is kept because the roughness correction needs it
                     // further down.
                     FlowPar.dRnPipe=A[2];
@@ -92,20 +92,20 @@ namespace DraneVan
             {
                 // dOrificeSharpness is set to 1 just above, so this branch yields 1. BkTable is
                 // reached only if that assignment changes to 0.
-                FlowPar.BulkModulus = FlowPar.dOrificeSharpness == 0 ? BkTable(FlowPar.dOrificeRk, FlowPar.dOrificeD, 1) : FlowPar.dOrificeSharpness;
+                FlowPar.EdgeSharpnessFactor = FlowPar.dOrificeSharpness == 0 ? BkTable(FlowPar.dOrificeRk, FlowPar.dOrificeD, 1) : FlowPar.dOrificeSharpness;
             }
             else
             {
                 // Devices other than type 0 get no edge-sharpness correction.
-                FlowPar.BulkModulus = 1;
+                FlowPar.EdgeSharpnessFactor = 1;
             }
             //节流件前上游侧管道内壁粗糙度修正系数
             FlowPar.dRoughNessPipe = CcdXsjs(FlowPar.dPipeType, FlowPar.dPipeD, FlowPar.dBeta, FlowPar.dRnPipe);
 
             //校正孔板流量系数
-            FlowPar.DischargeCoefficient = FlowPar.DischargeCoefficient * FlowPar.BulkModulus * FlowPar.dRoughNessPipe;
+            FlowPar.DischargeCoefficient = FlowPar.DischargeCoefficient * FlowPar.EdgeSharpnessFactor * FlowPar.dRoughNessPipe;
             //基准体积流量
-            FlowPar.BaseVolumeFlow = dBaseFlow * FlowPar.BulkModulus * FlowPar.dRoughNessPipe;
+            FlowPar.BaseVolumeFlow = dBaseFlow * FlowPar.EdgeSharpnessFactor * FlowPar.dRoughNessPipe;
 
             // 工况体积流量
             FlowPar.dVFlowf = FlowConvert_BaseToWork(ref FlowPar, ref GasPar);
@@ -603,7 +603,7 @@ namespace DraneVan
         /// <summary>
         /// 温度压力二次插值计算
         /// </summary>
-        public double InterpolateGasDensity(double tempP_jy, double tempT, int PU, int TU)
+        public double InterpolateViscosity(double tempP_jy, double tempT, int PU, int TU)
         {
             // The result is used as dynamic viscosity in OFlowCal. Pressure is expected in MPa and
             // temperature in K. Inputs outside the grid are clamped to its edges, then the table
@@ -1261,7 +1261,7 @@ namespace DraneVan
         /// </summary>
         public double GetHeatCapacityCv(ref double tempP_jy, ref double tempT, int PU, int TU)
         {
-            // Same clamping and bilinear scheme as InterpolateGasDensity, on a 253.15–323.15 K by
+            // Same clamping and bilinear scheme as InterpolateViscosity, on a 253.15–323.15 K by
             // 0.1–10 MPa grid, with no scaling. Clamped values are written back to the caller
             // through ref.
             double Cvjs = 0;

@@ -631,8 +631,8 @@ namespace DraneVan.ASHX
             Par[64] = sGasProps.BaseCompressibility;
             Par[65] = sGasProps.FlowingCompressibility;
             Par[66] = sGasProps.SupercompressibilityFactor;
-            Par[67] = sGasProps.BaseDensityRatio;
-            Par[68] = sGasProps.FlowingDensityRatio;
+            Par[67] = sGasProps.BaseMolarDensity;
+            Par[68] = sGasProps.FlowingMolarDensity;
             Par[69] = sGasProps.BaseDensity;
             Par[70] = sGasProps.FlowingDensity;
             Par[71] = sGasProps.dRD_Ideal;
@@ -640,7 +640,7 @@ namespace DraneVan.ASHX
             Par[73] = sGasProps.IdealEnthalpy;
             Par[74] = sGasProps.Enthalpy;
             Par[75] = sGasProps.Entropy;
-            Par[76] = sGasProps.IdealHeatCapacityRatio;
+            Par[76] = sGasProps.IdealHeatCapacityPressure;
             Par[77] = sGasProps.HeatCapacityPressure;
             Par[78] = sGasProps.HeatCapacityVolume;
             Par[79] = sGasProps.HeatCapacityRatio;
@@ -665,7 +665,7 @@ namespace DraneVan.ASHX
             Par[97] = sGasProps.BzsxCoefficient;
             Par[98] = sGasProps.BzxxCoefficient;
             Par[99] = sGasProps.TotalC;
-            Par[100] = sGasProps.C2Fraction;
+            Par[100] = sGasProps.TotalCWithWater;
             Par[101] = sGasProps.C2jFraction;
             Par[102] = sGasProps.C3jFraction;
             Par[103] = sGasProps.C4jFraction;
@@ -1050,13 +1050,13 @@ namespace DraneVan.ASHX
             flowcal.OFlowCal(ref sGasProps, ref sFlowParStruct);
 
             Par[45] = sFlowParStruct.DischargeCoefficient;
-            Par[46] = sFlowParStruct.BetaRatioE;
+            Par[46] = sFlowParStruct.VelocityOfApproachFactor;
             Par[47] = sFlowParStruct.GravityFactor;
             Par[48] = sFlowParStruct.TemperatureFactor;
             Par[49] = sFlowParStruct.dDViscosity;
             Par[50] = sFlowParStruct.dDExpCoefficient;
             Par[51] = sFlowParStruct.dRnPipe;
-            Par[52] = sFlowParStruct.BulkModulus;
+            Par[52] = sFlowParStruct.EdgeSharpnessFactor;
             Par[53] = sFlowParStruct.dRoughNessPipe;
             Par[54] = sFlowParStruct.dCdCorrect;
             Par[55] = 0;
@@ -1071,8 +1071,8 @@ namespace DraneVan.ASHX
             Par[64] = sGasProps.BaseCompressibility;
             Par[65] = sGasProps.FlowingCompressibility;
             Par[66] = sGasProps.SupercompressibilityFactor;
-            Par[67] = sGasProps.BaseDensityRatio;
-            Par[68] = sGasProps.FlowingDensityRatio;
+            Par[67] = sGasProps.BaseMolarDensity;
+            Par[68] = sGasProps.FlowingMolarDensity;
             Par[69] = sGasProps.BaseDensity;
             Par[70] = sGasProps.FlowingDensity;
             Par[71] = sGasProps.dRD_Ideal;
@@ -1080,7 +1080,7 @@ namespace DraneVan.ASHX
             Par[73] = sGasProps.IdealEnthalpy;
             Par[74] = sGasProps.Enthalpy;
             Par[75] = sGasProps.Entropy;
-            Par[76] = sGasProps.IdealHeatCapacityRatio;
+            Par[76] = sGasProps.IdealHeatCapacityPressure;
             Par[77] = sGasProps.HeatCapacityPressure;
             Par[78] = sGasProps.HeatCapacityVolume;
             Par[79] = sGasProps.HeatCapacityRatio;
@@ -1105,7 +1105,7 @@ namespace DraneVan.ASHX
             Par[97] = sGasProps.BzsxCoefficient;
             Par[98] = sGasProps.BzxxCoefficient;
             Par[99] = sGasProps.TotalC;
-            Par[100] = sGasProps.C2Fraction;
+            Par[100] = sGasProps.TotalCWithWater;
             Par[101] = sGasProps.C2jFraction;
             Par[102] = sGasProps.C3jFraction;
             Par[103] = sGasProps.C4jFraction;

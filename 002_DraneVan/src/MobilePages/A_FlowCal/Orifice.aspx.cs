@@ -117,13 +117,13 @@ namespace DraneVan.MobilePages.A_FlowCal
 
             //输出计算结果
             计算参数[45] = _FlowPar.DischargeCoefficient;
-            计算参数[46] = _FlowPar.BetaRatioE;
+            计算参数[46] = _FlowPar.VelocityOfApproachFactor;
             计算参数[47] = _FlowPar.GravityFactor;
             计算参数[48] = _FlowPar.TemperatureFactor;
             计算参数[49] = _FlowPar.dDViscosity;
             计算参数[50] = _FlowPar.dDExpCoefficient;
             计算参数[51] = _FlowPar.dRnPipe;
-            计算参数[52] = _FlowPar.BulkModulus;
+            计算参数[52] = _FlowPar.EdgeSharpnessFactor;
             计算参数[53] = _FlowPar.dRoughNessPipe;
             计算参数[54] = _FlowPar.dCdCorrect;
             计算参数[55] = 0;
@@ -138,8 +138,8 @@ namespace DraneVan.MobilePages.A_FlowCal
             计算参数[64] = GasProp.BaseCompressibility;
             计算参数[65] = GasProp.FlowingCompressibility;
             计算参数[66] = GasProp.SupercompressibilityFactor;
-            计算参数[67] = GasProp.BaseDensityRatio;
-            计算参数[68] = GasProp.FlowingDensityRatio;
+            计算参数[67] = GasProp.BaseMolarDensity;
+            计算参数[68] = GasProp.FlowingMolarDensity;
             计算参数[69] = GasProp.BaseDensity;
             计算参数[70] = GasProp.FlowingDensity;
             计算参数[71] = GasProp.dRD_Ideal;
@@ -147,7 +147,7 @@ namespace DraneVan.MobilePages.A_FlowCal
             计算参数[73] = GasProp.IdealEnthalpy;
             计算参数[74] = GasProp.Enthalpy;
             计算参数[75] = GasProp.Entropy;
-            计算参数[76] = GasProp.IdealHeatCapacityRatio;
+            计算参数[76] = GasProp.IdealHeatCapacityPressure;
             计算参数[77] = GasProp.HeatCapacityPressure;
             计算参数[78] = GasProp.HeatCapacityVolume;
             计算参数[79] = GasProp.HeatCapacityRatio;
@@ -172,7 +172,7 @@ namespace DraneVan.MobilePages.A_FlowCal
             计算参数[97] = GasProp.BzsxCoefficient;
             计算参数[98] = GasProp.BzxxCoefficient;
             计算参数[99] = GasProp.TotalC;
-            计算参数[100] = GasProp.C2Fraction;
+            计算参数[100] = GasProp.TotalCWithWater;
             计算参数[101] = GasProp.C2jFraction;
             计算参数[102] = GasProp.C3jFraction;
             计算参数[103] = GasProp.C4jFraction;

@@ -109,13 +109,13 @@ namespace DraneVan.Pages.A_FLowCal
             f.OFlowCal(ref gp, ref fp);
 
             par_n[45] = fp.DischargeCoefficient;
-            par_n[46] = fp.BetaRatioE;
+            par_n[46] = fp.VelocityOfApproachFactor;
             par_n[47] = fp.GravityFactor;
             par_n[48] = fp.TemperatureFactor;
             par_n[49] = fp.dDViscosity;
             par_n[50] = fp.dDExpCoefficient;
             par_n[51] = fp.dRnPipe;
-            par_n[52] = fp.BulkModulus;
+            par_n[52] = fp.EdgeSharpnessFactor;
             par_n[53] = fp.dRoughNessPipe;
             par_n[54] = fp.dCdCorrect;
             
@@ -131,8 +131,8 @@ namespace DraneVan.Pages.A_FLowCal
             par_n[64] = gp.BaseCompressibility;
             par_n[65] = gp.FlowingCompressibility;
             par_n[66] = gp.SupercompressibilityFactor;
-            par_n[67] = gp.BaseDensityRatio;
-            par_n[68] = gp.FlowingDensityRatio;
+            par_n[67] = gp.BaseMolarDensity;
+            par_n[68] = gp.FlowingMolarDensity;
             par_n[69] = gp.BaseDensity;
             par_n[70] = gp.FlowingDensity;
             par_n[71] = gp.dRD_Ideal;
@@ -140,7 +140,7 @@ namespace DraneVan.Pages.A_FLowCal
             par_n[73] = gp.IdealEnthalpy;
             par_n[74] = gp.Enthalpy;
             par_n[75] = gp.Entropy;
-            par_n[76] = gp.IdealHeatCapacityRatio;
+            par_n[76] = gp.IdealHeatCapacityPressure;
             par_n[77] = gp.HeatCapacityPressure;
             par_n[78] = gp.HeatCapacityVolume;
             par_n[79] = gp.HeatCapacityRatio;
@@ -164,7 +164,7 @@ namespace DraneVan.Pages.A_FLowCal
             par_n[97] = gp.BzsxCoefficient;
             par_n[98] = gp.BzxxCoefficient;
             par_n[99] = gp.TotalC;
-            par_n[100] = gp.C2Fraction;
+            par_n[100] = gp.TotalCWithWater;
             par_n[101] = gp.C2jFraction;
             par_n[102] = gp.C3jFraction;
             par_n[103] = gp.C4jFraction;
