@@ -436,7 +436,7 @@ public class GasCalculator
     {
         double dHdiff, dhdiff_prev;
 
-        double dBewFlag = 1;
+        double dTolerance = 1;
 
          /* Check flags and structures */
         if ((ptDetail == null) || (ptTherm == null))
@@ -446,7 +446,7 @@ public class GasCalculator
             {
                 ptAGA10.lStatus = MEMORY_ALLOCATION_ERROR;
 
-                return ((double)0);
+                return 0;
             }
         }
 
@@ -476,18 +476,17 @@ public class GasCalculator
 
         // Upstream entropy and enthalpy are read here, before any iteration. Each pass of HS_Mode
         // overwrites the state held in ptAGA10, so these two values must be taken first.
-        double p1 = ptAGA10.Entropy;
-        double p2 = ptAGA10.Enthalpy;
+        double p1_S = ptAGA10.Entropy;
+        double p1_H = ptAGA10.Enthalpy;
 
         /* Locals to retain upstream values */
         double p1_rho = ptAGA10.FlowingDensity;
         double p1_P = ptAGA10.FlowingPressure;
         double p1_Z = ptAGA10.FlowingCompressibility;
-        double p1_T;
-        p1_T = ptAGA10.FlowingTemperature;
+        double p1_T = ptAGA10.FlowingTemperature;
 
         /* Iterate on static values */
-        dhdiff_prev = (double)10.0;
+        dhdiff_prev = 10.0;
 
 
          // At most MAX_NUM_OF_ITERATIONS - 1 passes, which is 99. If the tolerance is never met,
@@ -496,7 +495,7 @@ public class GasCalculator
          for (int i = 1; i < MAX_NUM_OF_ITERATIONS; i++)
          {
              /* Calculate throat properties (holding entropy constant) */
-             ptTherm.HS_Mode(ref ptAGA10, ref ptDetail, (p2 - dHdiff), p1, true);
+             ptTherm.HS_Mode(ref ptAGA10, ref ptDetail, (p1_H - dHdiff), p1_S, true);
              ptTherm.Run(ref ptAGA10, ref ptDetail);
 
              /* Check sound speed at static state */
@@ -506,9 +505,9 @@ public class GasCalculator
              // energy at the throat matches the enthalpy drop.
              dHdiff = (Math.Pow(ptAGA10.SpeedOfSoundValue, 2) - Math.Pow(dPlenumVelocity, 2)) / 2.0;
 
-            // dBewFlag is 1, so the loop stops once successive enthalpy drops differ by less than
+            // dTolerance is 1, so the loop stops once successive enthalpy drops differ by less than
             // 1 in the units Therm uses. This is an absolute tolerance, not a relative one.
-            if (Math.Abs((double)(dhdiff_prev - dHdiff)) < dBewFlag)
+            if (Math.Abs(dhdiff_prev - dHdiff) < dTolerance)
             {
                  break;
              }
@@ -545,7 +544,7 @@ public class GasCalculator
             {
                 ptAGA10.lStatus = MEMORY_ALLOCATION_ERROR;
 
-                return ((double)0);
+                return 0;
             }
         }
 
