@@ -5,7 +5,6 @@ using System;
 /// </summary>
 public class Gb11062Compressibility
 {
-    public const double RGAS = 8.314510;                       //摩尔气体常数 J/(mol K)
     public const double MW_AIR = 28.9626;                      //空气摩尔质量 g/mol
 
     // Component data in GasCalculator's order (methane, N2, CO2, ethane, propane, water, H2S, H2,
@@ -64,7 +63,7 @@ public class Gb11062Compressibility
         }
         double Zb = 1 - sumB * sumB;
         // Molar concentration of the real gas at the metering state, mol/m3.
-        double n = ptAGA10.BasePressure / (RGAS * ptAGA10.BaseTemperature * Zb);
+        double n = ptAGA10.BasePressure / (GasCalculator.RGAS * ptAGA10.BaseTemperature * Zb);
 
         ptAGA10.MolarHigherHeatingValue = hs;
         ptAGA10.MolarLowerHeatingValue = hi;
@@ -74,7 +73,7 @@ public class Gb11062Compressibility
         ptAGA10.MassLowerHeatingValue = hi / mw;
         ptAGA10.BaseCompressibility11062 = Zb;
         ptAGA10.BaseDensity11062 = mw * n / 1000;
-        ptAGA10.FlowingDensity11062 = mw * ptAGA10.FlowingPressure / (RGAS * ptAGA10.FlowingTemperature * ptAGA10.FlowingCompressibility) / 1000;
+        ptAGA10.FlowingDensity11062 = mw * ptAGA10.FlowingPressure / (GasCalculator.RGAS * ptAGA10.FlowingTemperature * ptAGA10.FlowingCompressibility) / 1000;
         ptAGA10.dRD_Ideal11062 = mw / MW_AIR;
         ptAGA10.dRD_Real11062 = ptAGA10.dRD_Ideal11062 * ZAir[col] / Zb;
         ptAGA10.dWobbeIndex = ptAGA10.VolumetricHigherHeatingValue / Math.Sqrt(ptAGA10.dRD_Real11062);
@@ -106,7 +105,7 @@ public class Gb11062Compressibility
             sumB0 += x[i] * SqrtB[i, 0];
         }
         double Z0 = 1 - sumB0 * sumB0;
-        double Hv = hs25 * 101325 / (RGAS * 273.15 * Z0) / 1000;
+        double Hv = hs25 * 101325 / (GasCalculator.RGAS * 273.15 * Z0) / 1000;
         double d = mw / MW_AIR * ZAir[0] / Z0;
         ptAGA10.BzsxCoefficient = Sgerg(x, Hv, d, true, ptAGA10.FlowingPressure / 1e5, ptAGA10.FlowingTemperature);
         ptAGA10.BzxxCoefficient = Sgerg(x, Hv, d, false, ptAGA10.FlowingPressure / 1e5, ptAGA10.FlowingTemperature);

@@ -132,7 +132,7 @@ public class Therm
     /// </summary>
     private void State(Detail ptDetail, double[] x, double T, double D)
     {
-        double R = Detail.RGAS;
+        double R = GasCalculator.RGAS;
         double[] ar = ptDetail.Residual(T, D);
 
         double h0 = 0, s0 = 0, cp0 = 0;
