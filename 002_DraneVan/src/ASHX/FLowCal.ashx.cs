@@ -92,7 +92,7 @@ namespace DraneVan.ASHX
 
         private string GSCVTCal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -103,7 +103,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -218,7 +218,7 @@ namespace DraneVan.ASHX
 
         private string ZTCal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -229,7 +229,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -343,7 +343,7 @@ namespace DraneVan.ASHX
 
         private string ZXCCal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -354,7 +354,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -464,7 +464,7 @@ namespace DraneVan.ASHX
 
         private string GSCVCal(string[] par)  //工况体积计算
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -475,7 +475,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -555,7 +555,7 @@ namespace DraneVan.ASHX
 
         private string PARCal(string[] par)  //流量参数
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -566,7 +566,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -687,7 +687,7 @@ namespace DraneVan.ASHX
 
         private string PZFlowcal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -698,7 +698,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -817,7 +817,7 @@ namespace DraneVan.ASHX
 
         private string SDFlowcal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -828,7 +828,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }
@@ -944,7 +944,7 @@ namespace DraneVan.ASHX
 
         private string KBFlowcal(string[] par)
         {
-            double[] adMixture = new double[21];
+            double[] adMixture = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] Par = new double[110];
 
             for (int i = 0; i < par.Length; i++)
@@ -955,7 +955,7 @@ namespace DraneVan.ASHX
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         adMixture[j] = (double.Parse(par[11].Split('_')[j]) / 100);//转换成小数
                     }

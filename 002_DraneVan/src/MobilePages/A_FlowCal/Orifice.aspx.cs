@@ -23,7 +23,7 @@ namespace DraneVan.MobilePages.A_FlowCal
 
         private void Flowcal(string[] par)
         {
-            double[] 组分 = new double[21];
+            double[] 组分 = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] 计算参数 = new double[110];
             for (int i = 0; i < par.Length; i++)
             {
@@ -33,7 +33,7 @@ namespace DraneVan.MobilePages.A_FlowCal
                 }
                 else//特殊对待11
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         组分[j] = double.Parse(par[11].Split('_')[j]) / 100;
                     }

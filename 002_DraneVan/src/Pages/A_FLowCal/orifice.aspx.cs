@@ -23,7 +23,7 @@ namespace DraneVan.Pages.A_FLowCal
         }
         private void Flowcal(string[] par)
         {
-            double[] dblComp = new double[21];
+            double[] dblComp = new double[GasCalculator.NUMBEROFCOMPONENTS];
             double[] par_n = new double[110];
             for (int i = 0; i < par.Length; i++)
             {
@@ -33,7 +33,7 @@ namespace DraneVan.Pages.A_FLowCal
                 }
                 else
                 {
-                    for (int j = 0; j < 21; j++)
+                    for (int j = 0; j < GasCalculator.NUMBEROFCOMPONENTS; j++)
                     {
                         dblComp[j] = Double.Parse(par[11].Split('_')[j]) / 100;
                     }
